@@ -61,7 +61,7 @@ namespace ChefWars
                 return;
             }
 
-            OpenSavedGame(saveId, game =>
+            OpenSavedGame(saveId, false, game =>
             {
                 // cloud save does not exist, but will be created on save
                 if (game == null)
@@ -116,7 +116,7 @@ namespace ChefWars
             DebugOverlay.Log("CloudSaveManagerAndroid: Saving game data " + saveId,
                 true, 3);
 
-            OpenSavedGame(saveId, game =>
+            OpenSavedGame(saveId, true, game =>
             {
                 if (game == null) return;
 
@@ -220,7 +220,7 @@ namespace ChefWars
             });
         }
 
-        private static void OpenSavedGame(string filename,
+        private static void OpenSavedGame(string filename, bool createIfMissing,
             UnityAction<ISavedGameMetadata> toCallOnOpened)
         {
             // local user is not authenticated -- we have no account to open our cloud save
@@ -240,7 +240,7 @@ namespace ChefWars
 
             DoesSaveExist(filename, isExisting =>
             {
-                if (!isExisting)
+                if (!isExisting && !createIfMissing)
                 {
                     toCallOnOpened(null);
                     return;

@@ -18,6 +18,7 @@ namespace ChefWars {
     //
 
     // For settings.
+    [SerializeField]
     private bool _isSoundOn = true;
     public bool isSoundOn {
       get {

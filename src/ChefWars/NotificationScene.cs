@@ -90,20 +90,20 @@ namespace ChefWars{
 			bool enableConfetti = false,
 			bool isQueued = true
 		){
-			// Tuple fields are read back by name in ReceiveSceneParameters; keep both sides in
-			// step when adding or reordering values.
-			SceneParameters sceneParameters = new SceneParameters(Tuple.New(
-				tTitleString,
-				tMainString,
-				tToCallOnButton1Clicked,
-				tButton1String,
-				tToCallOnButton2Clicked,
-				tButton2String,
-				tIconSprite,
+			// Fields are read back by name in ReceiveSceneParameters; keep both sides in step when
+			// adding or renaming values.
+			SceneParameters sceneParameters = new SceneParameters(new {
+				titleString = tTitleString,
+				mainString = tMainString,
+				toCallOnButton1Clicked = tToCallOnButton1Clicked,
+				button1String = tButton1String,
+				toCallOnButton2Clicked = tToCallOnButton2Clicked,
+				button2String = tButton2String,
+				iconSprite = tIconSprite,
 				audioClipToPlay,
 				enableSunburst,
 				enableConfetti
-			));
+			});
 			// Queued popups wait behind any scene already showing; LoadScene pushes this one
 			// immediately.
 			if(isQueued){

@@ -114,9 +114,8 @@ namespace ChefWars{
 			else{
 				lastCloudSavedLabel.gameObject.SetActive(false);
 			}
-			if(!isConnected){
-				connectButton.onClick.AddListener(this.OnConnectButtonClicked);
-			}
+			connectButton.onClick.RemoveAllListeners();
+			connectButton.onClick.AddListener(this.OnConnectButtonClicked);
 		}
 
 		private void OnDropdownChanged(int dropdownIndex, LocalizableDropdownData dropdownData){

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+
+namespace ChefWars {
+
+  // A trial of what a cloud save can hold.
+  [Serializable]
+  public class CloudSave {
+
+    public List<string> unlockedChefs;
+    public Dictionary<string, string> dictionaryTest;
+    public List<FinishedQuizQuestion> finishedQuizQuestions;
+  }
+
+}

@@ -1,0 +1,15 @@
+using System;
+
+
+namespace ChefWars {
+
+  // A postcard record.
+  [Serializable]
+  public class Postcard {
+
+    public string id;
+    public string country;
+    public string name;
+  }
+
+}

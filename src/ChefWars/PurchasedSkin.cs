@@ -1,0 +1,20 @@
+using System;
+
+
+namespace ChefWars {
+
+  // A skin of a chef, kept in the save.
+  [Serializable]
+  public class PurchasedSkin {
+
+    public string chefId;
+    public string skinId;
+
+
+    public PurchasedSkin(string chefId, string skinId) {
+      this.chefId = chefId;
+      this.skinId = skinId;
+    }
+  }
+
+}

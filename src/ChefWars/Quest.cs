@@ -1,0 +1,18 @@
+using System;
+
+
+namespace ChefWars {
+
+  // A quest record; questType holds a QuestType name in any case.
+  [Serializable]
+  public class Quest {
+
+    public string id;
+    public string questType;
+    public string questConditional;
+    public int progress;
+    public int fameReqMin;
+    public int fameReqMax;
+  }
+
+}

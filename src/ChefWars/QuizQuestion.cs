@@ -1,0 +1,13 @@
+using System;
+
+
+namespace ChefWars {
+
+  // A quiz question record.
+  [Serializable]
+  public class QuizQuestion {
+
+    public string id;
+  }
+
+}

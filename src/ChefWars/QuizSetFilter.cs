@@ -1,0 +1,9 @@
+namespace ChefWars {
+
+  // The tabs of the quiz list.
+  public enum QuizSetFilter {
+    AVAILABLE,
+    COMPLETED
+  }
+
+}

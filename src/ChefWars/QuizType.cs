@@ -1,0 +1,9 @@
+namespace ChefWars {
+
+  public enum QuizType {
+    TRIVIA,
+    INGREDIENT,
+    DISH
+  }
+
+}

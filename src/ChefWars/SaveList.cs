@@ -1,0 +1,9 @@
+namespace ChefWars {
+
+  // The ids of the local save files.
+  public enum SaveList {
+    PLAYER,
+    QUIZZES
+  }
+
+}

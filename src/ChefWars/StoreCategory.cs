@@ -1,0 +1,9 @@
+namespace ChefWars {
+
+  // The tabs of the item store.
+  public enum StoreCategory {
+    GEMS,
+    ROOMS
+  }
+
+}

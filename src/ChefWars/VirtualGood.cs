@@ -1,0 +1,12 @@
+namespace ChefWars {
+
+  // The gem packs on sale; each lower-case name is its product id.
+  public enum VirtualGood {
+    GEMS_10,
+    GEMS_50,
+    GEMS_100,
+    GEMS_500,
+    GEMS_999
+  }
+
+}

@@ -1,0 +1,23 @@
+namespace Wellador
+{
+    /// <summary>
+    /// The framework's log, handed on to the engine's.
+    /// </summary>
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            UnityEngine.Debug.Log(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            UnityEngine.Debug.LogWarning(message);
+        }
+
+        public static void LogError(object message)
+        {
+            UnityEngine.Debug.LogError(message);
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stands in for Google Play Games' SavedGameMetadataUpdate and its Builder (the details are not kept).
+using System;
+
+namespace GooglePlayGames.BasicApi.SavedGame
+{
+    public class SavedGameMetadataUpdate
+    {
+        public class Builder
+        {
+            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime)
+            {
+                return this;
+            }
+
+            public Builder WithUpdatedDescription(string description)
+            {
+                return this;
+            }
+
+            public Builder WithUpdatedPngCoverImage(byte[] newPngCoverImage)
+            {
+                return this;
+            }
+
+            public SavedGameMetadataUpdate Build()
+            {
+                return new SavedGameMetadataUpdate();
+            }
+        }
+    }
+}

@@ -1,0 +1,380 @@
+// Stand-in for the engine's small services: Application, Debug, Time, Input, Random, SystemInfo, PlayerPrefs, audio, Animator, Screen and value types.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine {
+    public static class Application {
+        public static string version = "0.1";
+
+        public static event Action lowMemory;
+
+        public static string streamingAssetsPath {
+            get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
+        }
+
+        // PERSISTENT_DATA_PATH, else a folder of the user's.
+        public static string persistentDataPath {
+            get {
+                string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path)) {
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+                }
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        // From the current UI culture, else the LANG environment variable.
+        public static SystemLanguage systemLanguage {
+            get {
+                CultureInfo culture = CultureInfo.CurrentUICulture;
+                string lang = Environment.GetEnvironmentVariable("LANG");
+                if (culture.Name == string.Empty && !string.IsNullOrEmpty(lang) && lang != "C" && lang != "POSIX") {
+                    try {
+                        culture = new CultureInfo(lang.Split('.')[0].Replace('_', '-'));
+                    } catch (CultureNotFoundException) {
+                    }
+                }
+                string name = culture.Name;
+                if (name == string.Empty) return SystemLanguage.Unknown;
+                if (culture.TwoLetterISOLanguageName == "zh") {
+                    bool traditional = name.Contains("Hant") || name.EndsWith("TW") || name.EndsWith("HK") || name.EndsWith("MO");
+                    return traditional ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+                }
+                SystemLanguage language;
+                string english = new CultureInfo(culture.TwoLetterISOLanguageName).EnglishName;
+                return Enum.TryParse<SystemLanguage>(english, out language) ? language : SystemLanguage.Unknown;
+            }
+        }
+
+        public static void OpenURL(string url) {
+            Debug.Log("OpenURL: " + url);
+        }
+
+        public static void Quit() {
+            Engine.quitRequested = true;
+        }
+
+        internal static void RaiseLowMemory() {
+            if (lowMemory != null) lowMemory();
+        }
+
+        internal static void Reset() {
+            lowMemory = null;
+        }
+    }
+
+    // To standard output; warnings and errors marked.
+    public static class Debug {
+        public static void Log(object message) {
+            Console.WriteLine(message);
+        }
+
+        public static void LogWarning(object message) {
+            Console.WriteLine("[warning] " + message);
+        }
+
+        public static void LogError(object message) {
+            Console.WriteLine("[error] " + message);
+        }
+    }
+
+    // Advances by Engine.frameTime each frame.
+    public static class Time {
+        static double _time, _realtime;
+
+        public static float timeScale = 1f;
+
+        public static float deltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+
+        public static float time {
+            get { return (float)_time; }
+        }
+
+        public static float realtimeSinceStartup {
+            get { return (float)_realtime; }
+        }
+
+        internal static void Advance(float step) {
+            frameCount++;
+            deltaTime = step * timeScale;
+            _time += deltaTime;
+            _realtime += step;
+        }
+
+        internal static void Reset() {
+            _time = _realtime = 0;
+            deltaTime = 0;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+
+    // Set by the host's Engine calls for one frame.
+    public static class Input {
+        internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        internal static readonly HashSet<int> mouseUp = new HashSet<int>();
+        internal static readonly HashSet<int> mouseDown = new HashSet<int>();
+        internal static Touch[] touches = new Touch[0];
+
+        public static int touchCount {
+            get { return touches.Length; }
+        }
+
+        public static Touch GetTouch(int index) {
+            return touches[index];
+        }
+
+        public static bool GetKeyUp(KeyCode key) {
+            return keysUp.Contains(key);
+        }
+
+        public static bool GetKeyDown(KeyCode key) {
+            return keysDown.Contains(key);
+        }
+
+        public static bool GetMouseButtonUp(int button) {
+            return mouseUp.Contains(button);
+        }
+
+        public static bool GetMouseButtonDown(int button) {
+            return mouseDown.Contains(button);
+        }
+
+        internal static void Clear() {
+            keysUp.Clear();
+            keysDown.Clear();
+            mouseUp.Clear();
+            mouseDown.Clear();
+            touches = new Touch[0];
+        }
+    }
+
+    public static class Random {
+        static System.Random _random = new System.Random();
+
+        public static float value {
+            get { return (float)_random.NextDouble(); }
+        }
+
+        public static void InitState(int seed) {
+            _random = new System.Random(seed);
+        }
+
+        public static int Range(int min, int max) {
+            return max > min ? _random.Next(min, max) : min;
+        }
+
+        public static float Range(float min, float max) {
+            return min + (max - min) * value;
+        }
+    }
+
+    // A capable device unless a test says otherwise.
+    public static class SystemInfo {
+        public static int graphicsMemorySize = 2048;
+        public static int systemMemorySize = 4096;
+    }
+
+    // Kept in memory.
+    public static class PlayerPrefs {
+        static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        public static void SetInt(string key, int value) {
+            _values[key] = value;
+        }
+
+        public static int GetInt(string key, int defaultValue = 0) {
+            object value;
+            return _values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
+        }
+
+        public static void SetString(string key, string value) {
+            _values[key] = value;
+        }
+
+        public static string GetString(string key, string defaultValue = "") {
+            object value;
+            return _values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
+        }
+
+        public static bool HasKey(string key) {
+            return _values.ContainsKey(key);
+        }
+
+        public static void DeleteKey(string key) {
+            _values.Remove(key);
+        }
+
+        public static void DeleteAll() {
+            _values.Clear();
+        }
+
+        public static void Save() {
+        }
+    }
+
+    public static class AudioListener {
+        public static float volume = 1f;
+    }
+
+    // Plays for the clip's length in frame time; one-shots don't count as playing.
+    public class AudioSource : Behaviour {
+        float _startedAt;
+        bool _playing;
+
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
+
+        public bool isPlaying {
+            get { return _playing && clip != null && (loop || Time.realtimeSinceStartup - _startedAt < clip.length); }
+        }
+
+        public void Play() {
+            _playing = true;
+            _startedAt = Time.realtimeSinceStartup;
+        }
+
+        public void Stop() {
+            _playing = false;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) {
+            if (clip == null) Debug.LogError("PlayOneShot was called with a null AudioClip.");
+        }
+    }
+
+    public class Animator : Behaviour {
+        public void SetTrigger(string name) {
+        }
+    }
+
+    public static class Screen {
+        public static int width = 1080;
+        public static int height = 1920;
+    }
+
+    public static class TouchScreenKeyboard {
+        public static bool hideInput;
+    }
+
+    [Serializable]
+    public struct Vector2 {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y) {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static float Distance(Vector2 a, Vector2 b) {
+            float dx = a.x - b.x, dy = a.y - b.y;
+            return (float)Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        public override string ToString() {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+        }
+    }
+
+    [Serializable]
+    public struct Vector3 {
+        public float x;
+        public float y;
+        public float z;
+
+        public static Vector3 one {
+            get { return new Vector3(1f, 1f, 1f); }
+        }
+
+        public Vector3(float x, float y, float z) {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public override string ToString() {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+        }
+    }
+
+    [Serializable]
+    public struct Color {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public static Color white {
+            get { return new Color(1f, 1f, 1f, 1f); }
+        }
+
+        public Color(float r, float g, float b, float a = 1f) {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public override string ToString() {
+            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        }
+    }
+
+    [Serializable]
+    public struct Rect {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height) {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public struct Touch {
+        public int fingerId;
+        public Vector2 position;
+        public TouchPhase phase;
+    }
+
+    public enum TouchPhase {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public enum KeyCode {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Menu = 319
+    }
+
+    public enum SystemLanguage {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
+        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
+        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
+        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
+        ChineseTraditional, Unknown
+    }
+}
