@@ -11,8 +11,6 @@ namespace RSG
 
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
 
-        IPromise<U> Then<U>(Func<T, U> onResolved);
-
         IPromise Catch(Action<Exception> onRejected);
     }
 }

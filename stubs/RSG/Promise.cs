@@ -52,39 +52,5 @@ namespace RSG
         {
             return _settlement.Catch(onRejected);
         }
-
-        // Resolves when all have resolved; rejects with the first rejection.
-        public static IPromise All(params IPromise[] promises)
-        {
-            Promise result = new Promise();
-            int left = promises.Length;
-            bool rejected = false;
-            if (left == 0)
-            {
-                result.Resolve();
-            }
-
-            foreach (IPromise promise in promises)
-            {
-                promise.Then(delegate
-                {
-                    left--;
-                    if (left == 0)
-                    {
-                        result.Resolve();
-                    }
-                })
-                .Catch(delegate(Exception exception)
-                {
-                    if (!rejected)
-                    {
-                        rejected = true;
-                        result.Reject(exception);
-                    }
-                });
-            }
-
-            return result;
-        }
     }
 }

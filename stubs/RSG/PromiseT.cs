@@ -51,16 +51,6 @@ namespace RSG
             return result;
         }
 
-        public IPromise<U> Then<U>(Func<T, U> onResolved)
-        {
-            Promise<U> result = new Promise<U>();
-            _settlement.Chain(result.Reject, delegate
-            {
-                result.Resolve(onResolved(_value));
-            });
-            return result;
-        }
-
         public IPromise Catch(Action<Exception> onRejected)
         {
             return _settlement.Catch(onRejected);

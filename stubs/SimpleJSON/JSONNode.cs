@@ -66,7 +66,7 @@ namespace SimpleJSON
         }
 
         // A string's text, a number's or a bool's JSON text, empty for an object or array.
-        public string Value
+        private string Value
         {
             get
             {

@@ -13,10 +13,6 @@ namespace UnityEngine {
 
         public bool isDone { get; private set; }
 
-        public float progress {
-            get { return isDone ? 1f : 0f; }
-        }
-
         public event Action<AsyncOperation> completed {
             add {
                 if (isDone) Call(value);
@@ -90,10 +86,7 @@ namespace UnityEngine {
         }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object {
-            return LoadAssetAsync(name, typeof(T));
-        }
-
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) {
+            Type type = typeof(T);
             AssetBundleRequest request = new AssetBundleRequest();
             request.work = delegate {
                 string file = FindFile(name);
@@ -139,7 +132,7 @@ namespace UnityEngine {
                     if (!Path.GetFileName(file).StartsWith(".")) files.Add(file);
                 }
             }
-            files.Sort(StringComparer.Ordinal);
+            files.Sort(StringComparer.OrdinalIgnoreCase);
             return files.ToArray();
         }
 
@@ -157,10 +150,6 @@ namespace UnityEngine {
 
         public static T Load<T>(string path) where T : Object {
             return (T)Load(path, typeof(T));
-        }
-
-        public static Object Load(string path) {
-            return Load(path, typeof(Object));
         }
 
         public static Object Load(string path, Type type) {
@@ -218,16 +207,8 @@ namespace UnityEngine {
     public class TextAsset : Object {
         public string text { get; private set; }
 
-        public byte[] bytes {
-            get { return Encoding.UTF8.GetBytes(text); }
-        }
-
         public TextAsset(string text) {
             this.text = text;
-        }
-
-        public override string ToString() {
-            return text;
         }
     }
 
@@ -249,12 +230,7 @@ namespace UnityEngine {
     }
 
     public class Texture2D : Object {
-        public int width { get; private set; }
-        public int height { get; private set; }
-
         public Texture2D(int width, int height) {
-            this.width = width;
-            this.height = height;
         }
 
         public void ReadPixels(Rect source, int destX, int destY) {

@@ -47,10 +47,6 @@ namespace UnityEngine {
             Input.keysUp.Add(key);
         }
 
-        public static void PressKey(KeyCode key) {
-            Input.keysDown.Add(key);
-        }
-
         public static void SetTouches(params Touch[] touches) {
             Input.touches = touches;
         }
@@ -113,7 +109,7 @@ namespace UnityEngine {
         /// <summary>
         /// Clears all engine state for a test: objects, scenes, builders, operations, bundles,
         /// input, time, PlayerPrefs, Social.Active, AudioListener.volume, SystemInfo values and
-        /// Application.lowMemory listeners. SceneManager.sceneLoaded/sceneUnloaded listeners stay.
+        /// Application.lowMemory listeners. SceneManager.sceneLoaded listeners stay.
         /// </summary>
         public static void Reset() {
             foreach (GameObject go in objects) {
@@ -275,6 +271,7 @@ namespace UnityEngine {
             List<Component> created = new List<Component>();
             List<Component> outer = _deferred;
             _deferred = new List<Component>();
+            // created holds each source component and its copy, in pairs.
             GameObject root = CloneTree(source, map, created);
             root.name = source.name + "(Clone)";
             for (int i = 0; i < created.Count; i += 2) CopyFields(created[i], created[i + 1], map);
@@ -290,7 +287,6 @@ namespace UnityEngine {
             GameObject go = new GameObject(source.name);
             go.SetActiveQuiet(source.activeSelf);
             go.transform.localScale = source.transform.localScale;
-            go.transform.localPosition = source.transform.localPosition;
             map[source] = go;
             map[source.transform] = go.transform;
             foreach (Component c in source.components) {

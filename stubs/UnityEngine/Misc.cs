@@ -116,7 +116,6 @@ namespace UnityEngine {
     // Set by the host's Engine calls for one frame.
     public static class Input {
         internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static readonly HashSet<int> mouseUp = new HashSet<int>();
         internal static readonly HashSet<int> mouseDown = new HashSet<int>();
         internal static Touch[] touches = new Touch[0];
@@ -133,10 +132,6 @@ namespace UnityEngine {
             return keysUp.Contains(key);
         }
 
-        public static bool GetKeyDown(KeyCode key) {
-            return keysDown.Contains(key);
-        }
-
         public static bool GetMouseButtonUp(int button) {
             return mouseUp.Contains(button);
         }
@@ -147,7 +142,6 @@ namespace UnityEngine {
 
         internal static void Clear() {
             keysUp.Clear();
-            keysDown.Clear();
             mouseUp.Clear();
             mouseDown.Clear();
             touches = new Touch[0];
@@ -161,16 +155,8 @@ namespace UnityEngine {
             get { return (float)_random.NextDouble(); }
         }
 
-        public static void InitState(int seed) {
-            _random = new System.Random(seed);
-        }
-
         public static int Range(int min, int max) {
             return max > min ? _random.Next(min, max) : min;
-        }
-
-        public static float Range(float min, float max) {
-            return min + (max - min) * value;
         }
     }
 
@@ -182,39 +168,19 @@ namespace UnityEngine {
 
     // Kept in memory.
     public static class PlayerPrefs {
-        static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
-        public static void SetInt(string key, int value) {
-            _values[key] = value;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0) {
-            object value;
-            return _values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
-        }
+        static readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 
         public static void SetString(string key, string value) {
             _values[key] = value;
         }
 
         public static string GetString(string key, string defaultValue = "") {
-            object value;
-            return _values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
-        }
-
-        public static bool HasKey(string key) {
-            return _values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key) {
-            _values.Remove(key);
+            string value;
+            return _values.TryGetValue(key, out value) ? value : defaultValue;
         }
 
         public static void DeleteAll() {
             _values.Clear();
-        }
-
-        public static void Save() {
         }
     }
 
@@ -277,10 +243,6 @@ namespace UnityEngine {
             float dx = a.x - b.x, dy = a.y - b.y;
             return (float)Math.Sqrt(dx * dx + dy * dy);
         }
-
-        public override string ToString() {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-        }
     }
 
     [Serializable]
@@ -297,10 +259,6 @@ namespace UnityEngine {
             this.x = x;
             this.y = y;
             this.z = z;
-        }
-
-        public override string ToString() {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
         }
     }
 
@@ -359,15 +317,9 @@ namespace UnityEngine {
     public enum KeyCode {
         None = 0,
         Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
-        Space = 32,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Menu = 319
+        Space = 32
     }
 
     public enum SystemLanguage {

@@ -97,10 +97,6 @@ namespace UnityEngine {
             Engine.objects.Add(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name) {
-            foreach (Type type in components) AddComponent(type);
-        }
-
         public bool activeSelf {
             get { return _active; }
         }
@@ -199,10 +195,6 @@ namespace UnityEngine {
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type) {
-            return gameObject.GetComponent(type);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false) {
             return gameObject.GetComponentInChildren<T>(includeInactive);
         }
@@ -225,10 +217,6 @@ namespace UnityEngine {
             }
         }
 
-        public bool isActiveAndEnabled {
-            get { return _enabled && gameObject.activeInHierarchy; }
-        }
-
         internal void SetEnabledQuiet(bool value) {
             _enabled = value;
         }
@@ -242,7 +230,6 @@ namespace UnityEngine {
         readonly List<Transform> _children = new List<Transform>();
 
         public Vector3 localScale = Vector3.one;
-        public Vector3 localPosition;
 
         public Transform parent {
             get { return _parent; }
@@ -251,14 +238,6 @@ namespace UnityEngine {
 
         public Transform root {
             get { return _parent == null ? this : _parent.root; }
-        }
-
-        public int childCount {
-            get { return _children.Count; }
-        }
-
-        public Transform GetChild(int index) {
-            return _children[index];
         }
 
         // The object joins its new parent's scene.

@@ -101,7 +101,6 @@ namespace UnityEngine.SceneManagement {
     public static class SceneManager {
         // Raised after the builder's Awake calls, before Start.
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
 
         public static int sceneCount {
             get { return SceneData.loaded.Count; }
@@ -115,12 +114,6 @@ namespace UnityEngine.SceneManagement {
             return new Scene(SceneData.active);
         }
 
-        public static bool SetActiveScene(Scene scene) {
-            if (!scene.isLoaded) return false;
-            SceneData.active = scene.data;
-            return true;
-        }
-
         public static Scene GetSceneByName(string name) {
             foreach (SceneData data in SceneData.loaded) {
                 if (data.name == name) return new Scene(data);
@@ -132,7 +125,7 @@ namespace UnityEngine.SceneManagement {
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) {
             return new AsyncOperation(delegate {
                 if (mode == LoadSceneMode.Single) {
-                    foreach (SceneData old in SceneData.loaded.ToArray()) Unloaded(old);
+                    foreach (SceneData old in SceneData.loaded.ToArray()) old.Unload();
                 }
                 SceneData data = new SceneData(sceneName, false);
                 SceneData.loaded.Add(data);
@@ -145,15 +138,13 @@ namespace UnityEngine.SceneManagement {
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) {
             Scene scene = GetSceneByName(sceneName);
-            if (!scene.IsValid()) return null;
+            if (!scene.IsValid()) {
+                Debug.LogError("Scene to unload is invalid");
+                return null;
+            }
             return new AsyncOperation(delegate {
-                if (scene.isLoaded) Unloaded(scene.data);
+                if (scene.isLoaded) scene.data.Unload();
             });
-        }
-
-        static void Unloaded(SceneData data) {
-            data.Unload();
-            if (sceneUnloaded != null) sceneUnloaded(new Scene(data));
         }
     }
 }

@@ -56,7 +56,7 @@ namespace UnityEngine.Networking {
 
 namespace UnityEngine {
     public static class Social {
-        public static ISocialPlatform Active = new Local();
+        public static ISocialPlatform Active { get; set; } = new Local();
 
         public static ILocalUser localUser {
             get { return Active.localUser; }

@@ -48,20 +48,6 @@ namespace UnityEngine.Events {
             foreach (Delegate call in Calls()) ((UnityAction)call)();
         }
     }
-
-    public class UnityEvent<T0> : UnityEventBase {
-        public void AddListener(UnityAction<T0> call) {
-            Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call) {
-            Remove(call);
-        }
-
-        public void Invoke(T0 arg0) {
-            foreach (Delegate call in Calls()) ((UnityAction<T0>)call)(arg0);
-        }
-    }
 }
 
 namespace UnityEngine.EventSystems {
