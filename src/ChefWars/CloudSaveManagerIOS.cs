@@ -56,7 +56,7 @@ namespace ChefWars
         {
             foreach (string str in saveIds)
             {
-                EPPZ.Cloud.Cloud.SetStringForKey(null, str);
+                EPPZ.Cloud.Cloud.SetStringForKey(null, str.ToLower());
             }
             EPPZ.Cloud.Cloud.Synchrnonize();
             DebugOverlay.Log("CloudSaveManagerIOS: Cloud saves cleared.");

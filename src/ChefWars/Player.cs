@@ -37,7 +37,8 @@ namespace ChefWars {
 
     // Chef id to skin id; saved through _equippedChefSkins, as dictionaries aren't serialized.
     public Dictionary<string, string> equippedChefSkins = new Dictionary<string, string>();
-    [SerializeField] List<PurchasedSkin> _equippedChefSkins = new List<PurchasedSkin>();
+    [SerializeField]
+    List<PurchasedSkin> _equippedChefSkins = new List<PurchasedSkin>();
 
     public List<PurchasedSkin> purchasedChefSkins = new List<PurchasedSkin>();
 

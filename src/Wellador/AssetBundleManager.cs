@@ -56,7 +56,7 @@ namespace Wellador
 
         //Loads an asset from an assetbundle. Stores all fetched objects in a cache, so we don't need to reload
         //anything. Always async and returns a promise.
-        public IPromise<T> FetchAsset<T>(string assetBundleName, string assetName, bool cacheAssets=true, bool errorOnNotFound=true) where T : Object
+        public IPromise<T> FetchAsset<T>(string assetBundleName, string assetName, bool cacheAssets=false, bool errorOnNotFound=true) where T : Object
         {
             string[] assetBundleNames = new string[]{assetBundleName};
             return FetchAsset<T>(assetBundleNames, assetName, cacheAssets, errorOnNotFound);
@@ -184,7 +184,7 @@ namespace Wellador
         //If you would like to load an array of assets from different asset bundles, please just call FetchAsset().
         //Please note that if you are loading a group of assets from the same bundle, this is faster than doing a fetch
         //asset on each asset due to the iteration you need to do to find the asset.
-        public IPromise<T[]> FetchAssets<T>(string[] assetBundleNames, string[] assetNames, bool cacheAssets=true, bool errorOnNotFound=true) where T : Object
+        public IPromise<T[]> FetchAssets<T>(string[] assetBundleNames, string[] assetNames, bool cacheAssets=false, bool errorOnNotFound=true) where T : Object
         {   
             string errorString = string.Empty;
             DebugOverlay.Log("AssetBundleManager: Fetching assets with multiple bundleNames.", true, 2);

@@ -12,7 +12,7 @@ namespace Wellador
         public abstract void ReceiveSceneParameters(SceneParameters sceneParameters);
 
         // The value of the named member; default(T) when it is missing, null or of another type.
-        // A missing one is logged when throwErrorIfNotFound, but the scene goes on.
+        // A missing one is only warned of when throwErrorIfNotFound: the scene goes on.
         public T GetSceneParameter<T>(string name, SceneParameters sceneParameters, bool throwErrorIfNotFound = false)
         {
             PropertyInfo property = null;
@@ -22,7 +22,7 @@ namespace Wellador
 
             if (property == null) {
                 if (throwErrorIfNotFound) {
-                    Debug.LogError(GetType().Name + ": Scene parameter " + name + " not found");
+                    Debug.LogWarning(GetType().Name + ": Scene parameter " + name + " not found");
                 }
 
                 return default(T);
