@@ -81,8 +81,7 @@ namespace Host {
       }
 
       MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
-        .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length
-          && m.GetParameters().Length >= args.Length);
+        .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length >= args.Length);
       if (method == null) {
         Console.WriteLine("(no method " + typeAndMethod + " for " + args.Length + " arguments)");
         return;
@@ -100,7 +99,13 @@ namespace Host {
       ParameterInfo[] parameters = method.GetParameters();
       object[] values = new object[parameters.Length];
       for (int i = 0; i < parameters.Length; i++) {
-        values[i] = i < args.Length ? Convert(args[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
+        // A value left out is the parameter's default, or null (a callback the host can't give).
+        if (i < args.Length) {
+          values[i] = Convert(args[i], parameters[i].ParameterType);
+        }
+        else if (parameters[i].IsOptional) {
+          values[i] = parameters[i].DefaultValue;
+        }
       }
 
       try {
