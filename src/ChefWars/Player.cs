@@ -52,10 +52,10 @@ namespace ChefWars {
         player._equippedChefSkins.Add(new PurchasedSkin(equippedChefSkin.Key, equippedChefSkin.Value));
       }
 
-      SaveManager.Save<string>(saveId, JsonUtility.ToJson(player), performEncryption);
+      var saveFile = SaveManager.Save<string>(saveId, JsonUtility.ToJson(player), performEncryption);
 
       if (SocialManager.IsLoggedIn()) {
-        CloudSaveManagerAndroid.SaveGameData<string>(saveId, SaveManager.Load<string>(saveId));
+        CloudSaveManagerAndroid.SaveGameData<string>(saveId, saveFile);
       }
     }
 

@@ -16,7 +16,8 @@ namespace Wellador
 
         private static readonly byte[] _key = SHA256.HashData(Encoding.UTF8.GetBytes("Wellador.SaveManager"));
 
-        public static void Save<T>(string saveId, T data, bool performEncryption = true)
+        // Writes the save and gives back the file written.
+        public static SaveFile<T> Save<T>(string saveId, T data, bool performEncryption = true)
         {
             SaveFile<T> saveFile = new SaveFile<T>();
             saveFile.data = data;
@@ -36,6 +37,7 @@ namespace Wellador
 
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(GetSavePath(saveId), text);
+            return saveFile;
         }
 
         // The save, encrypted or not; null when there is none.
