@@ -40,15 +40,33 @@ namespace Host {
     }
 
 
-    // One input of the player's: click NAME, key NAME or call Type.Method [args].
+    // One input of the player's: click NAME, key NAME, call Type.Method [args] or lowmemory. An
+    // exception is logged in one line, as a script's is, and the next input is read.
     public static void Run(string line) {
+      try {
+        Input(line);
+      }
+      catch (Exception e) {
+        if (e is TargetInvocationException) {
+          e = e.InnerException;
+        }
+        UnityEngine.Debug.LogError(e.GetType().Name + ": " + e.Message);
+      }
+    }
+
+
+    static void Input(string line) {
 
       string[] parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
       string verb = parts[0];
       string rest = parts.Length > 1 ? line.Trim().Substring(verb.Length).Trim() : string.Empty;
 
       if (verb == "click") {
-        Button button = Active<Button>().FirstOrDefault(b => b.name == rest && b.interactable);
+        // The button of the topmost open scene that has one, as a touch reaches it.
+        List<UnityEngine.SceneManagement.Scene> order = Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount)
+          .Select(UnityEngine.SceneManagement.SceneManager.GetSceneAt).ToList();
+        Button button = Active<Button>().Where(b => b.name == rest && b.interactable)
+          .OrderByDescending(b => order.FindIndex(scene => scene == b.gameObject.scene)).FirstOrDefault();
         if (button == null) {
           Console.WriteLine("(no active button " + rest + ")");
           return;
@@ -61,13 +79,17 @@ namespace Host {
       else if (verb == "call") {
         Call(parts[1], parts.Skip(2).ToArray());
       }
+      else if (verb == "lowmemory") {
+        Engine.RaiseLowMemory();
+      }
       else {
         Console.WriteLine("(unknown input: " + line + ")");
       }
     }
 
 
-    // A public static method, or a public method of the active component of that type.
+    // A public static method, or a public method of the active component of that type; the value it
+    // returns is printed, a collection item by item.
     static void Call(string typeAndMethod, string[] args) {
 
       int dot = typeAndMethod.LastIndexOf('.');
@@ -108,12 +130,17 @@ namespace Host {
         }
       }
 
-      try {
-        method.Invoke(target, values);
+      object value = method.Invoke(target, values);
+      if (method.ReturnType == typeof(void)) {
+        return;
       }
-      catch (TargetInvocationException e) {
-        UnityEngine.Debug.LogError(e.InnerException);
+      if (value is System.Collections.IEnumerable items && value is string is false) {
+        foreach (object item in items) {
+          Console.WriteLine("- " + item);
+        }
+        return;
       }
+      Console.WriteLine("= " + (value ?? "null"));
     }
 
 

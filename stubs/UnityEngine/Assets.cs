@@ -73,7 +73,7 @@ namespace UnityEngine {
             request.work = delegate {
                 string name = Path.GetFileName(path);
                 if (!Directory.Exists(path) || _loaded.Exists(b => b.name == name)) {
-                    Debug.LogError("Unable to open archive file: " + path);
+                    Debug.LogError("no bundle folder, or that bundle is loaded: " + path);
                     return;
                 }
                 AssetBundle bundle = new AssetBundle();
@@ -220,12 +220,6 @@ namespace UnityEngine {
 
         internal AudioClip(float length) {
             this.length = length;
-        }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) {
-            AudioClip clip = new AudioClip((float)lengthSamples / frequency);
-            clip.name = name;
-            return clip;
         }
     }
 

@@ -55,10 +55,6 @@ namespace UnityEngine {
             Input.mouseUp.Add(button);
         }
 
-        public static void PressMouse(int button) {
-            Input.mouseDown.Add(button);
-        }
-
         public static void RaiseLowMemory() {
             Application.RaiseLowMemory();
         }
@@ -103,13 +99,13 @@ namespace UnityEngine {
         }
 
         static bool Runs(Behaviour b) {
-            return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy && b.gameObject.IsLive;
+            return !b.destroyed && b.gameObject.activeInHierarchy && b.gameObject.IsLive;
         }
 
         /// <summary>
         /// Clears all engine state for a test: objects, scenes, builders, operations, bundles,
-        /// input, time, PlayerPrefs, Social.Active, AudioListener.volume, SystemInfo values and
-        /// Application.lowMemory listeners. SceneManager.sceneLoaded listeners stay.
+        /// input, time, PlayerPrefs, Social.Active, AudioListener.volume, SystemInfo values, the
+        /// billing stand-in's allowance and Application.lowMemory listeners. SceneManager.sceneLoaded listeners stay.
         /// </summary>
         public static void Reset() {
             foreach (GameObject go in objects) {
@@ -129,8 +125,8 @@ namespace UnityEngine {
             PlayerPrefs.DeleteAll();
             Social.Active = new SocialPlatforms.Local();
             AudioListener.volume = 1f;
-            SystemInfo.graphicsMemorySize = 2048;
-            SystemInfo.systemMemorySize = 4096;
+            SystemInfo.Reset();
+            Purchasing.StandardPurchasingModule.nextPurchasePaid = false;
             Application.Reset();
             quitRequested = false;
         }
@@ -183,32 +179,16 @@ namespace UnityEngine {
                 b.awoken = true;
                 Send(b, "Awake");
             }
-            if (b.enabled && !b.onEnableCalled && !b.destroyed) {
-                b.onEnableCalled = true;
-                Send(b, "OnEnable");
-            }
         }
 
-        static void Disable(Behaviour b) {
-            if (!b.onEnableCalled) return;
-            b.onEnableCalled = false;
-            Send(b, "OnDisable");
-        }
-
+        // A component first made active gets its Awake.
         internal static void ActiveChanged(GameObject go, bool active) {
             foreach (Component c in go.GetComponentsInChildren<Component>(true)) {
                 Behaviour b = c as Behaviour;
-                if (b == null || b.gameObject.activeInHierarchy != active) continue;
-                if (!active) Disable(b);
-                else if (_deferred != null) _deferred.Add(b);
+                if (b == null || !active || !b.gameObject.activeInHierarchy) continue;
+                if (_deferred != null) _deferred.Add(b);
                 else Wake(b);
             }
-        }
-
-        internal static void EnabledChanged(Behaviour b) {
-            if (!b.gameObject.IsLive || !b.gameObject.activeInHierarchy) return;
-            if (!b.enabled) Disable(b);
-            else if (_deferred == null) Wake(b);
         }
 
         // Calls a message by name (private ones included); an exception is logged, as in the engine.
@@ -252,7 +232,6 @@ namespace UnityEngine {
         static void DestroyComponent(Component c) {
             Behaviour b = c as Behaviour;
             if (b != null && b.awoken && c.gameObject.IsLive) {
-                Disable(b);
                 Send(b, "OnDestroy");
             }
             c.destroyed = true;
@@ -306,8 +285,6 @@ namespace UnityEngine {
 
         // Serialized fields (public or [SerializeField]) of scripts; every field of the stand-ins.
         static void CopyFields(Component source, Component target, Dictionary<object, object> map) {
-            Behaviour b = source as Behaviour;
-            if (b != null) ((Behaviour)target).SetEnabledQuiet(b.enabled);
             Assembly stubs = typeof(Object).Assembly;
             for (Type t = source.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType) {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {

@@ -16,8 +16,6 @@ namespace UnityEngine {
     /// (no dictionaries, no engine objects). A script serializes its own fields only.
     /// </summary>
     public static class JsonUtility {
-        const int MaxDepth = 10;
-
         public static string ToJson(object obj) {
             return ToJson(obj, false);
         }
@@ -27,7 +25,7 @@ namespace UnityEngine {
             JsonSerializerOptions options = new JsonSerializerOptions();
             options.WriteIndented = prettyPrint;
             options.Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping;
-            return Write(obj, obj.GetType(), 0).ToJsonString(options);
+            return Write(obj, obj.GetType()).ToJsonString(options);
         }
 
         public static T FromJson<T>(string json) {
@@ -35,9 +33,6 @@ namespace UnityEngine {
         }
 
         public static object FromJson(string json, Type type) {
-            if (typeof(Object).IsAssignableFrom(type)) {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            }
             return Read(Parse(json), type, New(type));
         }
 
@@ -50,7 +45,7 @@ namespace UnityEngine {
             options.AllowTrailingCommas = true;
             options.CommentHandling = JsonCommentHandling.Skip;
             JsonObject root = JsonNode.Parse(json, null, options) as JsonObject;
-            if (root == null) throw new ArgumentException("JSON must represent an object type.");
+            if (root == null) throw new ArgumentException("not an object: " + json);
             return root;
         }
 
@@ -96,7 +91,7 @@ namespace UnityEngine {
             return null;
         }
 
-        static JsonNode Write(object value, Type type, int depth) {
+        static JsonNode Write(object value, Type type) {
             if (type == typeof(string)) return JsonValue.Create(value == null ? string.Empty : (string)value);
             if (type == typeof(bool)) return JsonValue.Create((bool)value);
             if (type.IsEnum) return JsonValue.Create(Convert.ToInt64(value));
@@ -105,14 +100,13 @@ namespace UnityEngine {
             if (element != null) {
                 JsonArray array = new JsonArray();
                 if (value != null) {
-                    foreach (object item in (IEnumerable)value) array.Add(Write(item, element, depth + 1));
+                    foreach (object item in (IEnumerable)value) array.Add(Write(item, element));
                 }
                 return array;
             }
             JsonObject obj = new JsonObject();
             if (value == null) value = New(type);
-            if (depth > MaxDepth) return obj;
-            foreach (FieldInfo f in Fields(type)) obj[f.Name] = Write(f.GetValue(value), f.FieldType, depth + 1);
+            foreach (FieldInfo f in Fields(type)) obj[f.Name] = Write(f.GetValue(value), f.FieldType);
             return obj;
         }
 

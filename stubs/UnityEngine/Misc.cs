@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine {
     public static class Application {
@@ -83,16 +84,12 @@ namespace UnityEngine {
 
     // Advances by Engine.frameTime each frame.
     public static class Time {
-        static double _time, _realtime;
+        static double _realtime;
 
         public static float timeScale = 1f;
 
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
-
-        public static float time {
-            get { return (float)_time; }
-        }
 
         public static float realtimeSinceStartup {
             get { return (float)_realtime; }
@@ -101,12 +98,11 @@ namespace UnityEngine {
         internal static void Advance(float step) {
             frameCount++;
             deltaTime = step * timeScale;
-            _time += deltaTime;
             _realtime += step;
         }
 
         internal static void Reset() {
-            _time = _realtime = 0;
+            _realtime = 0;
             deltaTime = 0;
             frameCount = 0;
             timeScale = 1f;
@@ -117,7 +113,6 @@ namespace UnityEngine {
     public static class Input {
         internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         internal static readonly HashSet<int> mouseUp = new HashSet<int>();
-        internal static readonly HashSet<int> mouseDown = new HashSet<int>();
         internal static Touch[] touches = new Touch[0];
 
         public static int touchCount {
@@ -136,14 +131,9 @@ namespace UnityEngine {
             return mouseUp.Contains(button);
         }
 
-        public static bool GetMouseButtonDown(int button) {
-            return mouseDown.Contains(button);
-        }
-
         internal static void Clear() {
             keysUp.Clear();
             mouseUp.Clear();
-            mouseDown.Clear();
             touches = new Touch[0];
         }
     }
@@ -154,16 +144,25 @@ namespace UnityEngine {
         public static float value {
             get { return (float)_random.NextDouble(); }
         }
-
-        public static int Range(int min, int max) {
-            return max > min ? _random.Next(min, max) : min;
-        }
     }
 
-    // A capable device unless a test says otherwise.
+    // In MB: GRAPHICS_MEMORY_SIZE and SYSTEM_MEMORY_SIZE, else a capable device's figures.
     public static class SystemInfo {
-        public static int graphicsMemorySize = 2048;
-        public static int systemMemorySize = 4096;
+        public static int graphicsMemorySize, systemMemorySize;
+
+        static SystemInfo() {
+            Reset();
+        }
+
+        internal static void Reset() {
+            graphicsMemorySize = Figure("GRAPHICS_MEMORY_SIZE", 2048);
+            systemMemorySize = Figure("SYSTEM_MEMORY_SIZE", 4096);
+        }
+
+        static int Figure(string name, int unset) {
+            int value;
+            return int.TryParse(Environment.GetEnvironmentVariable(name), out value) ? value : unset;
+        }
     }
 
     // Kept in memory.
@@ -184,34 +183,44 @@ namespace UnityEngine {
         }
     }
 
+    // Says when the sound is muted (volume 0) and when it comes back.
     public static class AudioListener {
-        public static float volume = 1f;
+        static float _volume = 1f;
+
+        public static float volume {
+            get { return _volume; }
+            set {
+                if ((value == 0f) != (_volume == 0f)) Debug.Log(value == 0f ? "Sound muted" : "Sound on");
+                _volume = value;
+            }
+        }
     }
 
-    // Plays for the clip's length in frame time; one-shots don't count as playing.
+    // Plays for the clip's length in frame time; one-shots don't count as playing. Each clip started is logged.
     public class AudioSource : Behaviour {
         float _startedAt;
         bool _playing;
 
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
 
         public bool isPlaying {
-            get { return _playing && clip != null && (loop || Time.realtimeSinceStartup - _startedAt < clip.length); }
+            get { return _playing && clip != null && Time.realtimeSinceStartup - _startedAt < clip.length; }
         }
 
         public void Play() {
             _playing = true;
             _startedAt = Time.realtimeSinceStartup;
-        }
-
-        public void Stop() {
-            _playing = false;
+            Log(clip, string.Empty);
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) {
-            if (clip == null) Debug.LogError("PlayOneShot was called with a null AudioClip.");
+            Log(clip, " once");
+        }
+
+        static void Log(AudioClip clip, string how) {
+            if (clip == null) Debug.LogError("no clip to play");
+            else Debug.Log("Playing " + clip.name + how + (AudioListener.volume == 0f ? " (muted)" : string.Empty));
         }
     }
 
@@ -281,7 +290,7 @@ namespace UnityEngine {
         }
 
         public override string ToString() {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+            return string.Join(" ", new[] { r, g, b, a }.Select(v => v.ToString(CultureInfo.InvariantCulture)));
         }
     }
 
@@ -316,17 +325,10 @@ namespace UnityEngine {
 
     public enum KeyCode {
         None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public enum SystemLanguage {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown
+        Chinese, ChineseSimplified, ChineseTraditional, English, Unknown
     }
 }

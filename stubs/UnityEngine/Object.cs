@@ -42,7 +42,7 @@ namespace UnityEngine {
         }
 
         public override string ToString() {
-            return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
+            return IsNull(this) ? "null" : name;
         }
 
         public static T Instantiate<T>(T original) where T : Object {
@@ -67,7 +67,7 @@ namespace UnityEngine {
             GameObject go = c != null ? c.gameObject : target as GameObject;
             if (go == null) return;
             if (go.transform.parent != null) {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                Debug.LogWarning(go.name + " is not kept: it has a parent.");
                 return;
             }
             if (!go.isPrefab) go.SetScene(SceneData.dontDestroyOnLoad);
@@ -84,9 +84,6 @@ namespace UnityEngine {
 
         public GameObject gameObject {
             get { return this; }
-        }
-
-        public GameObject() : this("New Game Object") {
         }
 
         public GameObject(string name) {
@@ -205,21 +202,7 @@ namespace UnityEngine {
     }
 
     public class Behaviour : Component {
-        bool _enabled = true;
-        internal bool awoken, started, onEnableCalled;
-
-        public bool enabled {
-            get { return _enabled; }
-            set {
-                if (_enabled == value) return;
-                _enabled = value;
-                Engine.EnabledChanged(this);
-            }
-        }
-
-        internal void SetEnabledQuiet(bool value) {
-            _enabled = value;
-        }
+        internal bool awoken, started;
     }
 
     public class MonoBehaviour : Behaviour {

@@ -139,7 +139,7 @@ namespace UnityEngine.SceneManagement {
         public static AsyncOperation UnloadSceneAsync(string sceneName) {
             Scene scene = GetSceneByName(sceneName);
             if (!scene.IsValid()) {
-                Debug.LogError("Scene to unload is invalid");
+                Debug.LogError("no open scene " + sceneName + " to unload");
                 return null;
             }
             return new AsyncOperation(delegate {

@@ -14,10 +14,6 @@ namespace UnityEngine.Events {
             _calls.Add(call);
         }
 
-        protected void Remove(Delegate call) {
-            _calls.Remove(call);
-        }
-
         // Listeners added while invoking wait for the next Invoke.
         protected Delegate[] Calls() {
             return _calls.ToArray();
@@ -38,10 +34,6 @@ namespace UnityEngine.Events {
     public class UnityEvent : UnityEventBase {
         public void AddListener(UnityAction call) {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction call) {
-            Remove(call);
         }
 
         public void Invoke() {

@@ -63,7 +63,7 @@ namespace Game.Tests {
       Assert.Equal(1, Count(screen, "Label: Sylvie"));
 
       string log = Logged(() => screen = Input("click FilterButton-General"));
-      Assert.DoesNotContain("null AudioClip", log);
+      Assert.Contains("Playing button_choose once", log);
       Assert.Equal(0, Count(screen, "Label: General"));
       Assert.Equal(new[] { "general_golden_spoon", "general_rolling_pin" }, Icons(screen));
 
@@ -133,14 +133,14 @@ namespace Game.Tests {
 
       string screen = null;
       string log = Logged(() => screen = Input("click CloseButton"));
-      Assert.DoesNotContain("null AudioClip", log);
+      Assert.Contains("Playing button_close once", log);
       Assert.DoesNotContain("TrinketsScene", screen);
       Assert.Contains("== BaseScene", screen);
 
       screen = Input("call SceneSwitcher.SwitchToTrinketsScene");
       Assert.Contains("== TrinketsScene", screen);
       log = Logged(() => screen = Input("key Escape"));
-      Assert.DoesNotContain("null AudioClip", log);
+      Assert.Contains("Playing button_close once", log);
       Assert.DoesNotContain("TrinketsScene", screen);
     }
   }
