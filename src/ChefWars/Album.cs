@@ -4,7 +4,9 @@ using System.Collections.Generic;
 
 namespace ChefWars {
 
-  // A chef's album record, keyed by the chef id; each talk is a localized text.
+  /// <summary>
+  /// A chef's album record, keyed by the chef id; each talk is a localized text.
+  /// </summary>
   [Serializable]
   public class Album {
 
@@ -15,13 +17,16 @@ namespace ChefWars {
 
 
     // A talk is one page: the chef in the equipped pose saying the text of the field named talkId.
+    // An unknown chef or talk gives no page.
     public static TutorialPage[] GenerateTutorialPages(string chefId, string talkId) {
 
       var tutorialPages = new List<TutorialPage>();
+      var talk = typeof(Album).GetField(talkId);
       Game.instance.albumRecords.GetRecordById(chefId).MatchSome(
         (album) => {
-          var messageText = (string) typeof(Album).GetField(talkId).GetValue(album);
-          tutorialPages.Add(new TutorialPage(SkinManager.GetPoseIdForChef(chefId), messageText));
+          if (talk != null) {
+            tutorialPages.Add(new TutorialPage(SkinManager.GetPoseIdForChef(chefId), (string) talk.GetValue(album)));
+          }
         }
       );
 

@@ -1,13 +1,15 @@
 using UnityEngine;
 
 using Wellador;
+using Debug = Wellador.Debug;
 
 
 namespace ChefWars {
 
   /// <summary>
   /// The hub scene; only what other scripts use of it: it counts as set up once started, hides the
-  /// loading overlay and, the first time, starts the music.
+  /// loading overlay and, the first time, loads the records read from its bundle and starts the
+  /// music.
   /// </summary>
   public class BaseScene : SceneComponent {
 
@@ -19,6 +21,14 @@ namespace ChefWars {
 
 
     void Start() {
+
+      // In the order the options' reload uses; SceneSwitcher.SwitchToBaseScene loads the bundle.
+      if (_hasBeenSetup is false) {
+        Game.instance.LoadIngredientRecord()
+        .Then(() => Game.instance.LoadRecipeRecord())
+        .Then(() => Game.instance.LoadPostcardRecord())
+        .Catch(exception => Debug.LogError(exception.ToString()));
+      }
 
       _hasBeenSetup = true;
 

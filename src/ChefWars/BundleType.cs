@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // The asset bundle names.
+  /// <summary>
+  /// The asset bundle names.
+  /// </summary>
   public static class BundleType {
     public const string PRE_SETUP_BUNDLE = "pre_setup_bundle";
     public const string AUDIO_BGM_BUNDLE = "audio_bgm_bundle";

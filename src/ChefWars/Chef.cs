@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A chef record.
+  /// <summary>
+  /// A chef record.
+  /// </summary>
   [Serializable]
   public class Chef {
 

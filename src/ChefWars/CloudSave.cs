@@ -4,7 +4,9 @@ using System.Collections.Generic;
 
 namespace ChefWars {
 
-  // A trial of what a cloud save can hold.
+  /// <summary>
+  /// A trial of what a cloud save can hold.
+  /// </summary>
   [Serializable]
   public class CloudSave {
 

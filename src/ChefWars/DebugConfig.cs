@@ -3,7 +3,9 @@ using UnityEngine;
 
 namespace ChefWars {
 
-  // Put on the Game object while testing to shift the game's date.
+  /// <summary>
+  /// Put on the Game object while testing to shift the game's date.
+  /// </summary>
   public class DebugConfig : MonoBehaviour {
 
     // Days added to today's date.

@@ -5,7 +5,9 @@ using Wellador;
 
 namespace ChefWars {
 
-  // A fame level record, keyed by the level number; what reaching it unlocks.
+  /// <summary>
+  /// A fame level record, keyed by the level number; what reaching it unlocks.
+  /// </summary>
   [Serializable]
   public class FameLevel {
 

@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A quiz question answered, with the fame it earned.
+  /// <summary>
+  /// A quiz question answered, with the fame it earned.
+  /// </summary>
   [Serializable]
   public class FinishedQuizQuestion {
 

@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // An ingredient record.
+  /// <summary>
+  /// An ingredient record.
+  /// </summary>
   [Serializable]
   public class Ingredient {
 

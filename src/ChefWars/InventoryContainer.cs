@@ -7,7 +7,9 @@ using UnityEngine.Events;
 
 namespace ChefWars {
 
-  // A grid of clickable item icons.
+  /// <summary>
+  /// A grid of clickable item icons.
+  /// </summary>
   public class InventoryContainer : MonoBehaviour {
 
     // An icon: an Image and a Button.

@@ -3,7 +3,9 @@ using UnityEngine;
 
 namespace ChefWars {
 
-  // One item of an inventory.
+  /// <summary>
+  /// One item of an inventory.
+  /// </summary>
   public class InventoryIconData {
 
     // The item's id.

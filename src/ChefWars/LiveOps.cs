@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A live event or announcement; dates and times are joined and parsed as local time.
+  /// <summary>
+  /// A live event or announcement; dates and times are joined and parsed as local time.
+  /// </summary>
   [Serializable]
   public class LiveOps {
 

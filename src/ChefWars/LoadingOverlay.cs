@@ -5,7 +5,9 @@ using UnityEngine;
 
 namespace ChefWars {
 
-  // Covers the screen while things load.
+  /// <summary>
+  /// Covers the screen while things load.
+  /// </summary>
   public class LoadingOverlay : MonoBehaviour {
 
     public TMP_Text label;

@@ -8,7 +8,9 @@ using UnityEngine.Events;
 
 namespace ChefWars {
 
-  // A dropdown whose items carry ids; the label shows the chosen one.
+  /// <summary>
+  /// A dropdown whose items carry ids; the label shows the chosen one.
+  /// </summary>
   public class LocalizableDropdown : MonoBehaviour {
 
     public TMP_Text label;

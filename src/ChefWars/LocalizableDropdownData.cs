@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // An item of a dropdown: the text shown and the id it stands for.
+  /// <summary>
+  /// An item of a dropdown: the text shown and the id it stands for.
+  /// </summary>
   public class LocalizableDropdownData {
 
     public string text;

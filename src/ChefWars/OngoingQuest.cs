@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A quest the player is on, kept in the save.
+  /// <summary>
+  /// A quest the player is on, kept in the save.
+  /// </summary>
   [Serializable]
   public class OngoingQuest {
 

@@ -71,7 +71,7 @@ namespace ChefWars{
 				else{
 					connectButton.transform.GetComponentInChildren<TMP_Text>().text = "CONNECT";
 					cloudConnectionIcon.gameObject.SetActive(false);
-					cloudConnectionLabel.gameObject.SetActive(false);
+					cloudConnectionLabel.gameObject.SetActive(true);
 					str = "UI_OPTIONS_SCENE_NOT_CONNECTED_IOS";
 				}
 			#elif UNITY_ANDROID

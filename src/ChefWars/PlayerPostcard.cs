@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A postcard the player has received.
+  /// <summary>
+  /// A postcard the player has received.
+  /// </summary>
   [Serializable]
   public class PlayerPostcard {
 

@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A postcard record.
+  /// <summary>
+  /// A postcard record.
+  /// </summary>
   [Serializable]
   public class Postcard {
 

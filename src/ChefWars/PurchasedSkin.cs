@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A skin of a chef, kept in the save.
+  /// <summary>
+  /// A skin of a chef, kept in the save.
+  /// </summary>
   [Serializable]
   public class PurchasedSkin {
 

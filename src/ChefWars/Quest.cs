@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A quest record; questType holds a QuestType name in any case.
+  /// <summary>
+  /// A quest record; questType holds a QuestType name in any case.
+  /// </summary>
   [Serializable]
   public class Quest {
 

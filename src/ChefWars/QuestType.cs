@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // What makes a quest progress.
+  /// <summary>
+  /// What makes a quest progress.
+  /// </summary>
   public enum QuestType {
     INVENT_GENERAL,
     INVENT_TYPE,

@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A quiz question record.
+  /// <summary>
+  /// A quiz question record.
+  /// </summary>
   [Serializable]
   public class QuizQuestion {
 

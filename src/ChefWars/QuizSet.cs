@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A set of quiz questions in the quiz list.
+  /// <summary>
+  /// A set of quiz questions in the quiz list.
+  /// </summary>
   [Serializable]
   public class QuizSet {
 

@@ -7,7 +7,9 @@ using Wellador;
 
 namespace ChefWars {
 
-  // One quiz set in the quiz list.
+  /// <summary>
+  /// One quiz set in the quiz list.
+  /// </summary>
   public class QuizSetContainer : MonoBehaviour {
 
     public TMP_Text quizNameLabel;

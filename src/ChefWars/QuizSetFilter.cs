@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // The tabs of the quiz list.
+  /// <summary>
+  /// The tabs of the quiz list.
+  /// </summary>
   public enum QuizSetFilter {
     AVAILABLE,
     COMPLETED

@@ -1,5 +1,8 @@
 namespace ChefWars {
 
+  /// <summary>
+  /// The kinds of quiz; each loads its own bundles.
+  /// </summary>
   public enum QuizType {
     TRIVIA,
     INGREDIENT,

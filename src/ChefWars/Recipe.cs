@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A recipe record with up to five ingredient ids; an empty slot holds no ingredient.
+  /// <summary>
+  /// A recipe record with up to five ingredient ids; an empty slot holds no ingredient.
+  /// </summary>
   [Serializable]
   public class Recipe {
 

@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // The ids of the local save files.
+  /// <summary>
+  /// The ids of the local save files.
+  /// </summary>
   public enum SaveList {
     PLAYER,
     QUIZZES

@@ -7,7 +7,9 @@ using UnityEngine.Events;
 
 namespace ChefWars {
 
-  // Finds the inventory items by their keywords.
+  /// <summary>
+  /// Finds the inventory items by their keywords.
+  /// </summary>
   public class SearchFilterField : MonoBehaviour {
 
     InventoryIconData[] _inventoryIcons;
@@ -22,8 +24,12 @@ namespace ChefWars {
 
 
     // Calls back with the items having a keyword that holds the text, case aside; null for no text.
-    // The search runs at once, whatever the delay.
+    // The search runs at once, whatever the delay; before Setup, it changes nothing.
     public void ManualSearch(string searchText, float delay) {
+
+      if (_toCallOnSearched == null) {
+        return;
+      }
 
       if (string.IsNullOrEmpty(searchText)) {
         _toCallOnSearched(null);

@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // An ingredient picked for inventing.
+  /// <summary>
+  /// An ingredient picked for inventing.
+  /// </summary>
   [Serializable]
   public class SelectedIngredient {
 

@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // The tabs of the item store.
+  /// <summary>
+  /// The tabs of the item store.
+  /// </summary>
   public enum StoreCategory {
     GEMS,
     ROOMS

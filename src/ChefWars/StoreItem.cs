@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // An item of the store.
+  /// <summary>
+  /// An item of the store.
+  /// </summary>
   [Serializable]
   public class StoreItem {
 

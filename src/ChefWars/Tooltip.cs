@@ -3,7 +3,9 @@ using UnityEngine;
 
 namespace ChefWars {
 
-  // The inventory's tooltip panel.
+  /// <summary>
+  /// The inventory's tooltip panel.
+  /// </summary>
   public class Tooltip : MonoBehaviour {
   }
 

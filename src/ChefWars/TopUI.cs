@@ -5,7 +5,9 @@ using UnityEngine;
 
 namespace ChefWars {
 
-  // The bar at the top of a scene.
+  /// <summary>
+  /// The bar at the top of a scene.
+  /// </summary>
   public class TopUI : MonoBehaviour {
 
     public TMP_Text fameLevelLabel;

@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // A trinket record; image names its sprite in trinkets_bundle.
+  /// <summary>
+  /// A trinket record; image names its sprite in trinkets_bundle.
+  /// </summary>
   [Serializable]
   public class Trinket {
 

@@ -118,10 +118,10 @@ namespace ChefWars
 
         // Now get the sprites.
         return assetManager.FetchAssets<Sprite>(
-          bundleId: BundleType.TRINKETS_BUNDLE,
+          assetBundleName: BundleType.TRINKETS_BUNDLE,
           assetNames: trinketImageIds.ToArray(),
-          sliceAssets: true,
-          hasErrors: true
+          cacheAssets: true,
+          errorOnNotFound: true
         );
 
       }).Then(sprites => {

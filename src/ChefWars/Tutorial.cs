@@ -3,7 +3,9 @@ using System;
 
 namespace ChefWars {
 
-  // One page of a tutorial; a tutorial's pages are its records in file order.
+  /// <summary>
+  /// One page of a tutorial; a tutorial's pages are its records in file order.
+  /// </summary>
   [Serializable]
   public class Tutorial {
 

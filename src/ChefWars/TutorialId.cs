@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // The tutorials started by name.
+  /// <summary>
+  /// The tutorials started by name.
+  /// </summary>
   public static class TutorialId {
     public const string QUIZ_FIRST_TIME = "QUIZ_FIRST_TIME";
     public const string FAME2 = "FAME2";

@@ -121,13 +121,13 @@ namespace ChefWars {
       // Aliases.
       var assetManager = Game.GetComponent<AssetBundleManager>();
 
-      // All poses are fetched up front so that page changes never wait on a load; with hasErrors
+      // All poses are fetched up front so that page changes never wait on a load; with errorOnNotFound
       // false, missing poses just leave no dictionary entry.
       var chefPoseSprites = assetManager.FetchAssets<Sprite>(
-        bundleId: BundleType.CHEF_POSES_BUNDLE,
+        assetBundleName: BundleType.CHEF_POSES_BUNDLE,
         assetNames: poseIds,
-        sliceAssets: false,
-        hasErrors: false
+        cacheAssets: false,
+        errorOnNotFound: false
       ).Then(
         poseSprites => {
 

@@ -1,6 +1,8 @@
 namespace ChefWars {
 
-  // The gem packs on sale; each lower-case name is its product id.
+  /// <summary>
+  /// The gem packs on sale; each lower-case name is its product id.
+  /// </summary>
   public enum VirtualGood {
     GEMS_10,
     GEMS_50,

@@ -174,10 +174,10 @@ namespace Wellador
         //If you would like to load an array of assets from different asset bundles, please just call FetchAsset().
         //Please note that if you are loading a group of assets from the same bundle, this is faster than doing a fetch
         //asset on each asset due to the iteration you need to do to find the asset.
-        public IPromise<T[]> FetchAssets<T>(string bundleId, string[] assetNames, bool sliceAssets, bool hasErrors=true) where T : Object
+        public IPromise<T[]> FetchAssets<T>(string assetBundleName, string[] assetNames, bool cacheAssets, bool errorOnNotFound=true) where T : Object
         {
-            string[] assetBundleNames = new string[]{bundleId};
-            return FetchAssets<T>(assetBundleNames, assetNames, sliceAssets, hasErrors);
+            string[] assetBundleNames = new string[]{assetBundleName};
+            return FetchAssets<T>(assetBundleNames, assetNames, cacheAssets, errorOnNotFound);
         }
 
         //This function fetches multiple assets from the same bundle. It will return them all in the order they appear.

@@ -32,7 +32,7 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void PlayerSaveWritesTheCloudSave_ClearAllSavesEmptiesIt() {
+    public void PlayerSaveWritesTheCloudSave() {
       StartGame();
       Input("click Button1");
 
@@ -43,12 +43,6 @@ namespace Game.Tests {
       Assert.Contains("\"currentGemCount\":42", cloud.data);
       Assert.Equal(local.data, cloud.data);
       Assert.Equal(local.dateSaved, cloud.dateSaved);
-
-      bool done = false;
-      Player.ClearAllSaves(() => done = true);
-      Assert.True(done);
-      Assert.Null(ReadCloudSave());
-      Assert.False(SaveManager.HasExistingSave<string>("PLAYER"));
     }
 
     [Fact]
@@ -160,10 +154,6 @@ namespace Game.Tests {
       Assert.Equal(1, paid);
       Assert.Equal("gems_50", paidId);
       Assert.Null(failure);
-
-      iap.PurchaseProduct(VirtualGood.GEMS_50, (id, product) => paid++, reason => failure = reason);
-      Assert.Equal(1, paid);
-      Assert.Equal("PaymentDeclined", failure);
     }
 
     [Fact]

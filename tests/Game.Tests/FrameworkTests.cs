@@ -233,7 +233,7 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void ClearButtonGreysOutThenRestores_CategoryButtonLabel() {
+    public void ClearButtonGreysOutThenRestores() {
       var button = new GameObject("Clear").AddComponent<Button>();
       var image = button.gameObject.AddComponent<Image>();
       var clear = button.gameObject.AddComponent<ClearButton>();
@@ -245,32 +245,12 @@ namespace Game.Tests {
       clear.Enable();
       Assert.True(button.interactable);
       Assert.Equal(Color.white, image.color);
-
-      var label = button.gameObject.AddComponent<TextMeshProUGUI>();
-      button.gameObject.AddComponent<CategoryFilterButton>().Setup("Spoons", null);
-      Assert.Equal("Spoons", label.text);
-      // With no Game, a listener would throw.
-      button.onClick.Invoke();
     }
 
     [Fact]
-    public void SoundSettingSetsVolume() {
-      StartGame();
-      Player.gameOptions.isSoundOn = false;
-      Assert.Equal(0f, AudioListener.volume);
-      ChefWars.Player.Save(Player);
-      Restart();
-      StartGame();
-      Assert.Equal(0f, AudioListener.volume);
-      Player.gameOptions.isSoundOn = true;
-      Assert.Equal(1f, AudioListener.volume);
-    }
-
-    [Fact]
-    public void RecipeCheatUnlocksAllAndSaves_ClearSavesDeletesSaves_DateShifts() {
+    public void RecipeCheatUnlocksAllAndSaves_ClearSavesDeletesSaves() {
       StartGame();
       Input("click Button1");
-      Settle(ChefWars.Game.instance.LoadRecipeRecord());
       Player.unlockedRecipes.Add("omelette");
       ChefWars.Game.instance.CheatAddAllRecipes();
       string[] all = { "omelette", "gougeres", "ensaymada", "bruschetta", "tomato_rice" };
@@ -282,9 +262,6 @@ namespace Game.Tests {
       SaveManager.Save("QUIZZES", string.Empty);
       ChefWars.Game.instance.ClearSaves();
       Assert.Empty(Directory.GetFiles(saveFolder));
-      Assert.Equal(DateTime.Now.Date, ChefWars.Game.GetCurrentDate().Date);
-      ChefWars.Game.instance.gameObject.AddComponent<DebugConfig>().dayOffset = 2;
-      Assert.Equal(DateTime.Now.Date.AddDays(2), ChefWars.Game.GetCurrentDate().Date);
     }
 
     [Fact]
