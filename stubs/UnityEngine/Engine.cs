@@ -105,7 +105,8 @@ namespace UnityEngine {
         /// <summary>
         /// Clears all engine state for a test: objects, scenes, builders, operations, bundles,
         /// input, time, PlayerPrefs, Social.Active, AudioListener.volume, SystemInfo values, the
-        /// billing stand-in's allowance and Application.lowMemory listeners. SceneManager.sceneLoaded listeners stay.
+        /// billing stand-in's allowance and Application.lowMemory listeners. SceneManager.sceneLoaded
+        /// listeners stay.
         /// </summary>
         public static void Reset() {
             foreach (GameObject go in objects) {
@@ -183,9 +184,10 @@ namespace UnityEngine {
 
         // A component first made active gets its Awake.
         internal static void ActiveChanged(GameObject go, bool active) {
+            if (!active) return;
             foreach (Component c in go.GetComponentsInChildren<Component>(true)) {
                 Behaviour b = c as Behaviour;
-                if (b == null || !active || !b.gameObject.activeInHierarchy) continue;
+                if (b == null || !b.gameObject.activeInHierarchy) continue;
                 if (_deferred != null) _deferred.Add(b);
                 else Wake(b);
             }
