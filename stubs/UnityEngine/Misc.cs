@@ -86,8 +86,6 @@ namespace UnityEngine {
     public static class Time {
         static double _realtime;
 
-        public static float timeScale = 1f;
-
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -97,7 +95,7 @@ namespace UnityEngine {
 
         internal static void Advance(float step) {
             frameCount++;
-            deltaTime = step * timeScale;
+            deltaTime = step;
             _realtime += step;
         }
 
@@ -105,7 +103,6 @@ namespace UnityEngine {
             _realtime = 0;
             deltaTime = 0;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 
@@ -231,7 +228,6 @@ namespace UnityEngine {
 
     public static class Screen {
         public static int width = 1080;
-        public static int height = 1920;
     }
 
     public static class TouchScreenKeyboard {
@@ -310,7 +306,6 @@ namespace UnityEngine {
     }
 
     public struct Touch {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
