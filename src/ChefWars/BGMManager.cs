@@ -93,7 +93,7 @@ namespace ChefWars
             while (true)
             {
                 var randRand = UnityEngine.Random.value;
-                var value = (int)(randRand * bgmList.Length);
+                var value = (int)(randRand * bgmList.Length) % bgmList.Length;
                 var bgm = bgmList[value];
 
                 if (!playlist.Contains(bgm)) playlist.Add(bgm);

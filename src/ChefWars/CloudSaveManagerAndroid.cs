@@ -16,6 +16,7 @@ namespace ChefWars
 
         private static ISavedGameMetadata _currentCloudSave;
         private static byte[] _currentCloudData;
+        private static float _lastSaveTime;
 
         // we used the GooglePlayGames plugin's implementation
         // of cloud saves because the Unity Cloud Save's api integration
@@ -133,7 +134,9 @@ namespace ChefWars
                 
                 // totalTimePlayed is how much time the game "adds" to get
                 // to that total amount of time played by the player.
-                TimeSpan totalTimePlayed = new TimeSpan();
+                TimeSpan totalTimePlayed = game.TotalTimePlayed +
+                    TimeSpan.FromSeconds(Time.realtimeSinceStartup - _lastSaveTime);
+                _lastSaveTime = Time.realtimeSinceStartup;
 
                 ISavedGameClient savedGameClient =
                     PlayGamesPlatform.Instance.SavedGame;
@@ -151,6 +154,7 @@ namespace ChefWars
                 {
                     byte[] pngData = screenshot.EncodeToPNG();
                     builder = builder.WithUpdatedPngCoverImage(pngData);
+                    UnityEngine.Object.Destroy(screenshot);
                 }
 
                 // commit cloud save
@@ -273,9 +277,9 @@ namespace ChefWars
             DebugOverlay.Log("CloudSaveManagerAndroid: Trying to get screenshot",
                 true, 3);
 
-            var screenshot = new Texture2D(1024, 700);
+            var screenshot = new Texture2D(Screen.width, Screen.width * 700 / 1024);
 
-            screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.width / 1024 * 700), 0, 0);
+            screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.width * 700 / 1024), 0, 0);
 
             DebugOverlay.Log("CloudSaveManagerAndroid: Got screenshot", true, 3);
 

@@ -43,7 +43,7 @@ namespace ChefWars
                 }
 
                 // save performance by adding this clause
-                if (unlockedIngredientCount <= 0 && possibleRecipesList.Count >= maxPossibleCountLimit)
+                if (possibleRecipesList.Count >= maxPossibleCountLimit)
                     break;
             }
 

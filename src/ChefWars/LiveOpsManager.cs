@@ -26,12 +26,11 @@ namespace ChefWars {
         }
 
         /// <summary>
-        /// Both bounds are exclusive: a record is not active at the exact start or end instant.
+        /// The start is inclusive and the end exclusive.
         /// </summary>
         public static bool IsNowActive(LiveOps liveOp) {
             DateTime startDate;
-            // A missing start date means "starts now", so with no end date it is active only once
-            // the clock moves past that instant.
+            // A missing start date means "starts now".
             if (liveOp.startDate != null && liveOp.startDate != string.Empty) {
                 // Date and time are joined with a space and parsed in the device's current culture
                 // and local time; a malformed value throws FormatException.
@@ -51,7 +50,7 @@ namespace ChefWars {
             DateTime now = DateTime.Now;
             int startCompare = DateTime.Compare(now, startDate);
             int endCompare = DateTime.Compare(now, endDate);
-            if (startCompare > 0 && endCompare < 0) {
+            if (startCompare >= 0 && endCompare < 0) {
                 return true;
             }
 

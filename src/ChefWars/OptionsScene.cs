@@ -130,7 +130,11 @@ namespace ChefWars{
 		}
 
 		public void OnConnectButtonClicked(){
+			#if UNITY_IOS
+			if(CloudSaveManagerIOS.IsConnected()){
+			#else
 			if(CloudSaveManagerAndroid.IsConnected()){
+			#endif
 				SocialManager.Logout();
 				UpdateConnectionSection(true);
 			}
@@ -200,10 +204,12 @@ namespace ChefWars{
 					})
 					.Catch(delegate(Exception exception){
 						DebugOverlay.LogError(exception.ToString());
+						Game.instance.loadingOverlay.Hide();
 					});
 				})
 				.Catch(delegate(Exception exception){
 					DebugOverlay.LogError(exception.ToString());
+					Game.instance.loadingOverlay.Hide();
 				});
 			}
 			else{

@@ -193,12 +193,11 @@ namespace ChefWars
                 searchKeywords.Add(category);
               }
 
-              // Throws KeyNotFoundException if no sprite was fetched under this image name, which
-              // stops the chain and jumps to the Catch below.
+              // A trinket whose sprite was not fetched gets an icon with no image.
               var inventoryIconData = new InventoryIconData(
                 index: trinket.id,
                 index2: null,
-                image: _trinketSpriteDict[trinket.image],
+                image: _trinketSpriteDict.GetValueOrDefault(trinket.image),
                 keywords: searchKeywords.ToArray(),
                 isItProtected: false,
                 isItLocked: false
@@ -241,8 +240,10 @@ namespace ChefWars
 
       }).Catch(
         exception => {
-          // On failure the loading overlay is never hidden.
           Debug.LogError("There was an error. " + exception);
+
+          // Hide the loading overlay, so the scene can still be closed.
+          Game.instance.loadingOverlay.Hide();
         }
       );
     }
@@ -260,8 +261,7 @@ namespace ChefWars
           descriptionLabel.text = trinket.description;
 
           // Lookup the sprite.
-          var icon = _trinketSpriteDict[trinket.image];
-          // The dictionary indexer throws on a missing key before this null check is reached.
+          var icon = _trinketSpriteDict.GetValueOrDefault(trinket.image);
           if (icon != null) {
 
             // Replace it.

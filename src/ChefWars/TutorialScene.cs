@@ -144,6 +144,13 @@ namespace ChefWars {
       ).Catch(
         exception => {
           Debug.LogError(exception.ToString());
+
+          // If the poses could not be fetched, the pages still show their messages.
+          if (_poseSpritesDict == null) {
+            _poseSpritesDict = new Dictionary<string, Sprite>();
+            Game.instance.loadingOverlay.Hide();
+            StartTutorial();
+          }
         }
       );
     }
@@ -171,10 +178,9 @@ namespace ChefWars {
         poseSprite = _poseSpritesDict[tutorialPage.poseId];
       }
 
-      // If not (maybe some error fetching it), do nothing.
+      // If not (maybe some error fetching it), keep the previous pose.
       else {
-        // A page whose pose is missing keeps the previous sprite and text on screen.
-        return;
+        poseSprite = chefPoseImage.sprite;
       }
 
       // Show it.

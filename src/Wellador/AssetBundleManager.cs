@@ -10,7 +10,7 @@ namespace Wellador
 {
 	/// <summary>
 	/// Cache entry keyed by bundle name plus the object's name. Lookups compare against the
-	/// requested asset name, so cache hits depend on the two matching.
+	/// requested asset name, case aside, as the bundle itself does.
 	/// </summary>
 	class CachedAsset
 	{
@@ -48,10 +48,11 @@ namespace Wellador
 
         public void UnloadAllAssetBundles()
         {
-            // Passing true also destroys every object loaded from the bundles. Neither
-            // loadedAssetBundles nor _cachedAssets is cleared, so both keep entries for the
-            // unloaded bundles.
+            // Passing true also destroys every object loaded from the bundles, so their
+            // entries go from loadedAssetBundles and _cachedAssets too.
             AssetBundle.UnloadAllAssetBundles(true);
+            loadedAssetBundles = new List<AssetBundle>();
+            _cachedAssets = new List<CachedAsset>();
         }
 
         //Loads an asset from an assetbundle. Stores all fetched objects in a cache, so we don't need to reload
@@ -220,9 +221,8 @@ namespace Wellador
                     }
                 }
 
-                // Names found in no bundle are skipped after logging. The resolved array can
-                // therefore be shorter than assetNames, and its indices may not line up with the
-                // input.
+                // Names found in no bundle are logged and resolve as null, so the resolved array
+                // lines up with assetNames.
                 if (assetBundleToLoadFrom != null) {
                     IPromise<T> assetPromise = FetchAsset<T>(assetBundleToLoadFrom, assetName, cacheAssets, errorOnNotFound);
                     if (assetPromise != null) {
@@ -231,6 +231,9 @@ namespace Wellador
                 } else {
                     string assetNotFound = "AssetBundleManager: Asset " + assetName + " is not found in " + assetBundleToLoadFrom;
                     DebugOverlay.LogError(assetNotFound, true);
+                    Promise<T> notFoundPromise = new Promise<T>();
+                    notFoundPromise.Resolve(null);
+                    promises.Add(notFoundPromise);
                     continue;
                 }
 
@@ -317,8 +320,8 @@ namespace Wellador
             (AssetBundle assetBundle) => {
                 if (unloadAllObjects) {
                     // GetAllAssetNames returns full lower-cased paths. Path and extension are cut
-                    // to match object names in the cache, so objects whose name differs in case or
-                    // contains a dot are not found and stay cached.
+                    // to match object names in the cache, so objects whose name contains a dot are
+                    // not found and stay cached.
                     foreach (string assetInBundle in assetBundle.GetAllAssetNames()) {
                         string[] array = assetInBundle.Split(new char[]{'/'});
                         string fileNameWithExtension = array[(int)array.Length - 1];
@@ -405,7 +408,7 @@ namespace Wellador
             }
 
             foreach (CachedAsset cached in _cachedAssets) {
-                if (cached.assetBundle == bundleName && cached.assetId == assetId) {
+                if (cached.assetBundle == bundleName && string.Equals(cached.assetId, assetId, System.StringComparison.OrdinalIgnoreCase)) {
                     return cached;
                 }
             }

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Wellador
 {
     /// <summary>
-    /// Treats all fingers as one gesture: the first Began starts it and the first Ended after that
-    /// closes it.
+    /// Treats all fingers as one gesture: the first Began starts it and the first Ended or Canceled
+    /// after that closes it.
     /// </summary>
     public class InputManager : MonoBehaviour
     {
@@ -42,7 +42,7 @@ namespace Wellador
             for (int i = 0; i < Input.touchCount; i++) {
                 if (Input.GetTouch(i).phase == TouchPhase.Began) {
                     OnPressed(Input.GetTouch(i).position);
-                } else if (Input.GetTouch(i).phase == TouchPhase.Ended) {
+                } else if (Input.GetTouch(i).phase == TouchPhase.Ended || Input.GetTouch(i).phase == TouchPhase.Canceled) {
                     OnReleased(Input.GetTouch(i).position);
                 }
             }

@@ -22,8 +22,11 @@ namespace Wellador
         // Returns an array of the record keys that have been loaded
         public string[] GetLoadedRecordKeys()
         {
-            // Throws if no load or lookup has created _dataMap yet; unlike the getters below, this
-            // does not create the map on demand.
+            // Before any load, or after Dispose, no keys are loaded.
+            if (_dataMap == null) {
+                return new string[0];
+            }
+
             string[] ids = new string[_dataMap.Keys.Count];
             int i = 0;
             foreach (string id in _dataMap.Keys) {
@@ -37,9 +40,8 @@ namespace Wellador
         // Returns the total number of records
         public int GetRecordsCount()
         {
-            // Throws when _dataMap is null, which holds before the first load and again after
-            // Dispose.
-            return _dataMap.Keys.Count;
+            // None before the first load, and again after Dispose.
+            return _dataMap == null ? 0 : _dataMap.Keys.Count;
         }
 
         // Returns the record with the given id as long as it is loaded
@@ -158,9 +160,8 @@ namespace Wellador
                 .Then((TextAsset textAsset) => {
                     Debug.Log("Successfully fetched the asset " + bundleName + ": " + jsonFileName);
                     parsed = JSON.Parse(textAsset.text);
-                    // Add throws if the key already exists. Two overlapping loads of the same
-                    // uncached file both reach this line, and the second one throws inside Then.
-                    _cachedJsonAssets.Add(jsonFileName, parsed);
+                    // Two overlapping loads of the same uncached file both reach this line.
+                    _cachedJsonAssets[jsonFileName] = parsed;
                     string[] toLoadIds = GetToLoadIds(parsed);
                     if (toLoadIds.Length > 0) {
                         ParseTextAsset(parsed, toLoadIds, bundleName, jsonFileName);
@@ -239,7 +240,7 @@ namespace Wellador
                 assetManager.FetchAsset<TextAsset>(bundleName, jsonFileName, cacheAssets)
                 .Then((TextAsset textAsset) => {
                     parsed = JSON.Parse(textAsset.text);
-                    _cachedJsonAssets.Add(jsonFileName, parsed);
+                    _cachedJsonAssets[jsonFileName] = parsed;
                     ParseTextAsset(parsed, toLoadIds, bundleName, jsonFileName);
 
                     promise.Resolve();

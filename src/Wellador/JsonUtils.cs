@@ -37,9 +37,10 @@ namespace Wellador
         {
             foreach (string fieldId in fieldIds) {
                 T maybeReplaced = ReplaceWithLocalizedString<T>(toReplace, fieldId, localizedStrings, languages);
-                // A null result means that field could not be localized. The record from the
-                // previous step is kept, so one bad field does not cancel the others.
-                if (maybeReplaced != null) {
+                // A default result (null, or an empty struct) means that field could not be
+                // localized. The record from the previous step is kept, so one bad field does not
+                // cancel the others.
+                if (!Equals(maybeReplaced, default(T))) {
                     toReplace = maybeReplaced;
                 }
             }

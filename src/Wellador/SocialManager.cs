@@ -12,7 +12,6 @@ namespace Wellador {
     /// </summary>
     public class SocialManager : MonoBehaviour {
         static PromiseTimer _timer = null;
-        static bool _isAuthenticateCallReturned;
 
         void Awake() {
             _timer = new PromiseTimer();
@@ -55,10 +54,11 @@ namespace Wellador {
                 return;
             }
 
-            // Reset per call, since the flag is static and shared by all attempts.
-            _isAuthenticateCallReturned = false;
+            // One flag per call, so an earlier attempt's timeout sees only its own call.
+            bool isAuthenticateCallReturned = false;
             Social.localUser.Authenticate( (bool result) => {
-                _isAuthenticateCallReturned = true;
+                bool hasTimedOut = isAuthenticateCallReturned;
+                isAuthenticateCallReturned = true;
                 if (result) {
                     ChefWars.Player player = ChefWars.Game.GetComponent<ChefWars.Player>();
                     if (player != null) {
@@ -70,19 +70,19 @@ namespace Wellador {
                     DebugOverlay.Log("SocialManager: Authentication Failed!");
                 }
 
-                if (toCallOnDone != null) {
+                // A result after the timeout is not reported: toCallOnDone already had false.
+                if (toCallOnDone != null && !hasTimedOut) {
                     toCallOnDone ( result );
                 }
             } );
 
-            // Gives up after 10 seconds. If the real result arrives later, toCallOnDone is called
-            // a second time, first with false and then with the result.
+            // Gives up after 10 seconds.
             _timer.WaitFor(10).Then( () => {
-                // A second Authenticate within the window resets the flag, so an earlier timeout
-                // may see the later call's state.
-                if (_isAuthenticateCallReturned) {
+                if (isAuthenticateCallReturned) {
                     return;
                 }
+
+                isAuthenticateCallReturned = true;
 
                 DebugOverlay.Log("SocialManager: Authentication timed out!");
                 if (toCallOnDone != null) {

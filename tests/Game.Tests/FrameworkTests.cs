@@ -37,11 +37,12 @@ namespace Game.Tests {
       Assert.ThrowsAny<Exception>(() => Settle(Assets.LoadAssetBundle("nothing")));
 
       Sprite[] sprites = Settle(Assets.FetchAssets<Sprite>(TRINKETS, new[] { "sylvie_teapot", "nothing", "ana_whisk" }, true));
-      Assert.Equal(new[] { "sylvie_teapot", "ana_whisk" }, sprites.Select(s => s.name));
+      // A name in no bundle keeps its place, as null.
+      Assert.Equal(new[] { "sylvie_teapot", null, "ana_whisk" }, sprites.Select(s => s == null ? null : s.name));
       // A hit resolves at once.
       Sprite hit = null;
       Assets.FetchAsset<Sprite>(TRINKETS, "ana_whisk").Then(sprite => { hit = sprite; });
-      Assert.Same(sprites[1], hit);
+      Assert.Same(sprites[2], hit);
     }
 
     [Fact]
@@ -70,8 +71,21 @@ namespace Game.Tests {
       Assert.Contains("ana_whisk", Assets.cachedAssetList);
       Assert.True(whisk != null);
 
+      // What the unloading destroyed is fetched anew, not from the cache.
+      Settle(Assets.LoadAssetBundle(TRINKETS));
+      Settle(Assets.FetchAsset<Sprite>(TRINKETS, "sylvie_teapot", true));
       Assets.UnloadAllAssetBundles();
       Assert.False(Assets.HasLoadedAssetBundle(PRE_SETUP));
+      Settle(Assets.LoadAssetBundle(TRINKETS));
+      Assert.True(Settle(Assets.FetchAsset<Sprite>(TRINKETS, "sylvie_teapot", true)) != null);
+
+      // A name with capitals leaves the cache with its bundle.
+      string folder = Directory.CreateDirectory(Path.Combine(saveFolder, "capitals_bundle")).FullName;
+      File.WriteAllBytes(Path.Combine(folder, "Big_Spoon.png"), new byte[0]);
+      Settle(Assets.LoadAssetBundle(folder));
+      Settle(Assets.FetchAsset<Sprite>("capitals_bundle", "Big_Spoon", true));
+      Assets.UnloadAssetBundle("capitals_bundle", true);
+      Assert.DoesNotContain("Big_Spoon", Assets.cachedAssetList);
     }
 
     [Fact]
@@ -95,6 +109,22 @@ namespace Game.Tests {
       Assets.UnloadAssetBundle(PRE_SETUP, true);
       chefs.LoadAllRecordsFromFile(PRE_SETUP, "chefs", Assets);
       Assert.Equal(3, chefs.GetRecordsCount());
+
+      // Loads of one file that overlap both succeed.
+      Settle(Assets.LoadAssetBundle(PRE_SETUP));
+      var albums = new JsonRecord<Album>();
+      var allAlbums = new JsonRecord<Album>();
+      IPromise[] loads = {
+        albums.LoadRecordFromFile("ana", PRE_SETUP, "album", Assets),
+        albums.LoadRecordFromFile("marco", PRE_SETUP, "album", Assets),
+        allAlbums.LoadAllRecordsFromFile(PRE_SETUP, "album", Assets),
+        allAlbums.LoadAllRecordsFromFile(PRE_SETUP, "album", Assets)
+      };
+      foreach (IPromise load in loads) {
+        Settle(load);
+      }
+      Assert.Equal(new[] { "ana", "marco" }, albums.GetLoadedRecordKeys());
+      Assert.Equal(3, allAlbums.GetRecordsCount());
     }
 
     [Fact]
@@ -107,6 +137,12 @@ namespace Game.Tests {
 
       var whisk = new Trinket { description = "TRINKET_ANA_WHISK_DESC" };
       Assert.Equal(string.Empty, JsonUtils.ReplaceWithLocalizedStrings(whisk, new[] { "description" }, strings, "fr").description);
+
+      // A struct keeps its fields past a field that can't be localized.
+      var label = new Label { text = "TRINKET_ANA_WHISK_DESC", id = "whisk" };
+      label = JsonUtils.ReplaceWithLocalizedStrings(label, new[] { "text", "id" }, strings, "en");
+      Assert.Equal("Ana's favourite whisk, bent from years of meringue.", label.text);
+      Assert.Equal("whisk", label.id);
     }
 
     [Fact]
@@ -137,6 +173,9 @@ namespace Game.Tests {
       Assert.Empty(results);
       Step(10);
       Assert.Equal(new[] { false }, results);
+      // A late answer isn't reported again.
+      silent.answer(true);
+      Assert.Equal(new[] { false }, results);
 
       Social.Active = new Silent();
       SocialManager.Authenticate(results.Add);
@@ -161,6 +200,10 @@ namespace Game.Tests {
       Assert.Equal(2 * Engine.frameTime, input.durationOfLastTouch, 3);
       Touches(Touch(TouchPhase.Began, 0, 0), Touch(TouchPhase.Ended, 6, 8));
       Assert.Equal(4, events.Count);
+      // A touch the system cancels ends the gesture too.
+      Touches(Touch(TouchPhase.Began, 0, 0));
+      Touches(Touch(TouchPhase.Canceled, 0, 0));
+      Assert.Equal(6, events.Count);
     }
 
     [Fact]
@@ -330,14 +373,20 @@ namespace Game.Tests {
       Engine.Step();
     }
 
-    // A platform whose user, if any, never answers a sign-in.
+    // A platform whose user, if any, answers a sign-in only when the test does.
     class Silent : ISocialPlatform, ILocalUser {
       public ILocalUser localUser { get; set; }
       public bool authenticated { get; set; }
       public string userName { get; set; }
       public string id { get; set; }
       public bool underage { get; set; }
-      public void Authenticate(Action<bool> callback) {}
+      public Action<bool> answer;
+      public void Authenticate(Action<bool> callback) { answer = callback; }
+    }
+
+    struct Label {
+      public string text;
+      public string id;
     }
   }
 

@@ -122,6 +122,28 @@ namespace Game.Tests {
     }
 
     [Fact]
+    public void WithoutItsPoseAPageStillShowsItsMessage() {
+      StartGame();
+      Input("click Button1");
+      // A skin that has no pose.
+      SkinManager.PurchaseSkin("marco", "gold");
+      SkinManager.EquipSkinForChef("marco", "gold");
+      SceneSwitcher.SwitchToConversationScene("marco", "aspFlavorTalk1", null);
+      Engine.RunUntilIdle();
+      Assert.Contains("Message: Tomatoes are sunshine you can eat.", Host.Program.Screen());
+      Input("click NextButton");
+
+      // With no poses fetched at all, the pages go on one a click.
+      Game<Wellador.AssetBundleManager>().UnloadAssetBundle(BundleType.CHEF_POSES_BUNDLE, true);
+      ChefWars.Game.instance.loadingOverlay.Show();
+      Wellador.SceneManager.LoadScene("TutorialScene", new Wellador.SceneParameters(new { tutorialId = TutorialId.QUIZ_FIRST_TIME }), null, Wellador.LoadSceneType.PUSH);
+      Engine.RunUntilIdle();
+      Assert.Contains("Message: Welcome to the quiz list!", Host.Program.Screen());
+      Assert.False(ChefWars.Game.instance.loadingOverlay.gameObject.activeSelf);
+      Assert.Contains("Message: Sets marked with gems", Input("click NextButton"));
+    }
+
+    [Fact]
     public void LiveEventSetShowsFirstOnlyWhileRunningAndUnbought() {
       // Running and not bought: first, though its fame gate (200) is not reached.
       Assert.Equal("Holiday Feast", Names(OpenQuizList()).First());

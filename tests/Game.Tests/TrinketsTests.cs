@@ -117,6 +117,19 @@ namespace Game.Tests {
     }
 
     [Fact]
+    public void ATrinketWhoseSpriteIsMissingShowsWithoutIt() {
+      StartGame();
+      Input("click Button1");
+      Player.unlockedTrinkets.AddRange(new[] { "ana_whisk", "sylvie_teapot" });
+      ChefWars.Game.instance.trinketRecords.GetRecordById("ana_whisk").MatchSome(trinket => trinket.image = "nothing");
+      string screen = Input("call SceneSwitcher.SwitchToTrinketsScene");
+
+      Assert.Contains("Description: Ana's favourite whisk, bent from years of meringue.", screen);
+      Assert.Contains("sylvie_teapot: [sylvie_teapot]", screen);
+      Assert.False(ChefWars.Game.instance.loadingOverlay.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void NoneOwnedHidesTheDetailsAndTheLoadingOverlay() {
       string screen = Open();
 

@@ -8,6 +8,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     {
         private PlayGamesLocalUser _user;
         private Dictionary<string, byte[]> _saves = new Dictionary<string, byte[]>();
+        private Dictionary<string, TimeSpan> _playedTimes = new Dictionary<string, TimeSpan>();
 
         public SavedGameClient(PlayGamesLocalUser user)
         {
@@ -25,7 +26,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
             List<ISavedGameMetadata> games = new List<ISavedGameMetadata>();
             foreach (string filename in _saves.Keys)
             {
-                games.Add(new SavedGameMetadata(filename));
+                games.Add(Metadata(filename));
             }
 
             callback(SavedGameRequestStatus.Success, games);
@@ -46,7 +47,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
                 _saves[filename] = new byte[0];
             }
 
-            callback(SavedGameRequestStatus.Success, new SavedGameMetadata(filename));
+            callback(SavedGameRequestStatus.Success, Metadata(filename));
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata,
@@ -69,7 +70,18 @@ namespace GooglePlayGames.BasicApi.SavedGame
             }
 
             _saves[metadata.Filename] = updatedBinaryData;
-            callback(SavedGameRequestStatus.Success, metadata);
+            if (updateForMetadata.UpdatedPlayedTime.HasValue)
+            {
+                _playedTimes[metadata.Filename] = updateForMetadata.UpdatedPlayedTime.Value;
+            }
+            callback(SavedGameRequestStatus.Success, Metadata(metadata.Filename));
+        }
+
+        private SavedGameMetadata Metadata(string filename)
+        {
+            TimeSpan playedTime;
+            _playedTimes.TryGetValue(filename, out playedTime);
+            return new SavedGameMetadata(filename, playedTime);
         }
 
         // With no player signed in, answers AuthenticationError.

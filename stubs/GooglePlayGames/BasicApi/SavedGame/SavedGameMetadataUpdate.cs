@@ -1,14 +1,19 @@
-// Stands in for Google Play Games' SavedGameMetadataUpdate and its Builder (the details are not kept).
+// Stands in for Google Play Games' SavedGameMetadataUpdate and its Builder (only the played time is kept).
 using System;
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
     public class SavedGameMetadataUpdate
     {
+        internal TimeSpan? UpdatedPlayedTime { get; private set; }
+
         public class Builder
         {
+            private TimeSpan? _playedTime;
+
             public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime)
             {
+                _playedTime = newPlayedTime;
                 return this;
             }
 
@@ -24,7 +29,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
             public SavedGameMetadataUpdate Build()
             {
-                return new SavedGameMetadataUpdate();
+                SavedGameMetadataUpdate update = new SavedGameMetadataUpdate();
+                update.UpdatedPlayedTime = _playedTime;
+                return update;
             }
         }
     }
