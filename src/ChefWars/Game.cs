@@ -307,7 +307,7 @@ namespace ChefWars {
 
       return LoadFromRecord<Ingredient>(
         records: ingredientJsonRecords,
-        bundleId: "base_scene_bundle",
+        bundleId: BundleType.BASE_SCENE_BUNDLE,
         fileName: "ingredients",
         fieldIds: fields
       );
@@ -331,7 +331,7 @@ namespace ChefWars {
 
       return LoadFromRecord<Recipe>(
         records: recipeJsonRecords,
-        bundleId: "base_scene_bundle",
+        bundleId: BundleType.BASE_SCENE_BUNDLE,
         fileName: "recipes",
         fieldIds: fields
       );
@@ -356,7 +356,7 @@ namespace ChefWars {
 
       return LoadFromRecord<Postcard>(
         records: postcardJsonRecords,
-        bundleId: "base_scene_bundle",
+        bundleId: BundleType.BASE_SCENE_BUNDLE,
         fileName: "postcards",
         fieldIds: fields
       );

@@ -168,7 +168,7 @@ namespace ChefWars{
 				TutorialManager tutorialManager = Game.GetComponent<TutorialManager>();
 				Game.instance.loadingOverlay.Show(true);
 				string[] bundleNames = new string[]{
-					"base_scene_bundle"
+					BundleType.BASE_SCENE_BUNDLE
 				};
 				IPromise<AssetBundle>[] promises = new IPromise<AssetBundle>[bundleNames.Length];
 				for(int a = 0; a < promises.Length; a++){

@@ -54,7 +54,7 @@ namespace ChefWars
       // The steps run in order: load the quiz records, localize them, preload the sprites for the
       // ingredients and chef unlocked at the current fame level, then build the UI. Any failure
       // skips to Catch. In that case the loading overlay stays up and the list is never filled.
-      _quizListJsonRecord.LoadAllRecordsFromFile ("quiz_list_bundle", "quiz", assetManager)
+      _quizListJsonRecord.LoadAllRecordsFromFile (BundleType.QUIZ_LIST_BUNDLE, "quiz", assetManager)
       .Then (
         () =>
         {
@@ -114,7 +114,7 @@ namespace ChefWars
           }
 
           string[] bundleNames = {
-            "ingredients_bundle"
+            BundleType.INGREDIENTS_BUNDLE
           };
 
           return assetManager.FetchAssets<Sprite> (bundleNames, ingredientUnlockedList.ToArray());
@@ -125,7 +125,7 @@ namespace ChefWars
           // Load chef icons if one is unlocked
 
           if (currentFameLevel.chefUnlocked != null && currentFameLevel.chefUnlocked != string.Empty) {
-            return assetManager.FetchAsset<Sprite> ("chef_icons_bundle",
+            return assetManager.FetchAsset<Sprite> (BundleType.CHEF_ICONS_BUNDLE,
                                                     "chef_" + currentFameLevel.chefUnlocked + "_portrait");
           }
 

@@ -94,7 +94,7 @@ namespace ChefWars
         // <Trinkets>
         // Later we'll set the second part of the scene title.
         // <(1/M) M = Total number of Trinket Records.>
-        sceneTitle.text = sceneHeaderString  + " <color=#0E7EECFF>("
+        sceneTitle.text = sceneHeaderString  + " <color=" + Registry.COLOR_BLUE + ">("
                                              + unlockedTrinketIds.Length
                                              + "/"
                                              + Game.instance.trinketRecords.GetRecordsCount()
