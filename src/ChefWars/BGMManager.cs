@@ -92,9 +92,9 @@ namespace ChefWars
             playlist = new List<string>();
             while (true)
             {
-                var randRand = UnityEngine.Random.value;
-                var value = (int)(randRand * bgmList.Length) % bgmList.Length;
-                var bgm = bgmList[value];
+                var randomValue = UnityEngine.Random.value;
+                var bgmIndex = (int)(randomValue * bgmList.Length) % bgmList.Length;
+                var bgm = bgmList[bgmIndex];
 
                 if (!playlist.Contains(bgm)) playlist.Add(bgm);
                 if (playlist.Count >= playlistLength) break;

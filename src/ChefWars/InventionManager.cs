@@ -133,21 +133,21 @@ namespace ChefWars
                 // player has already unlocked this recipe
                 if (player.unlockedRecipes.Contains(recipe.id)) continue;
 
-                var recipeIngredPairs = recipe.GetIngredientsCount();
+                var recipeIngredientCount = recipe.GetIngredientsCount();
 
-                if (recipeIngredPairs != selectedIngredients.Count) continue;
+                if (recipeIngredientCount != selectedIngredients.Count) continue;
 
                 var allMatch = 0;
-                foreach (var selectedIngredients2 in selectedIngredients)
+                foreach (var selectedIngredient in selectedIngredients)
                 {
-                    if (recipe.ContainsIngredient(selectedIngredients2.ingredient.id))
+                    if (recipe.ContainsIngredient(selectedIngredient.ingredient.id))
                     {
                         allMatch++;
                     }
                 }
 
                 // exact match
-                if (allMatch == recipeIngredPairs)
+                if (allMatch == recipeIngredientCount)
                 {
                     possibleRecipes.Add(recipe);
                 }

@@ -12,8 +12,8 @@ namespace ChefWars {
         public static LiveOps[] GetByType(string type) {
             List<LiveOps> liveOps = new List<LiveOps>();
             SafetyNet.Option<List<LiveOps>> records = Game.instance.liveOpsRecords.GetAllRecords();
-            records.Match(delegate(List<LiveOps> records2) {
-                foreach (LiveOps record in records2) {
+            records.Match(delegate(List<LiveOps> allRecords) {
+                foreach (LiveOps record in allRecords) {
                     if (record.type == type) {
                         liveOps.Add(record);
                     }

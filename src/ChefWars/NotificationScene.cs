@@ -47,23 +47,20 @@ namespace ChefWars{
 			// second button label. With only three ids the second button stays hidden.
 			localizationManager.GetLocalizedTexts(ids, assetManager, variables)
 			.Then(delegate(string[] texts){
-				string tButton2String = null;
-				// texts[2] is passed as the third argument, which CreateAndShow takes as the first
-				// button's label, and texts[3] fills its second-button slot despite the local
-				// names.
+				string tButton1String = null;
 				if(texts.Length >= 3){
-					tButton2String = texts[2];
+					tButton1String = texts[2];
 				}
-				string tMainString = null;
+				string tButton2String = null;
 				if(texts.Length >= 4){
-					tMainString = texts[3];
+					tButton2String = texts[3];
 				}
 				CreateAndShow(
 					texts[0],
 					texts[1],
-					tButton2String,
+					tButton1String,
 					tToCallOnButton1Clicked,
-					tMainString,
+					tButton2String,
 					tToCallOnButton2Clicked,
 					tIconSprite,
 					audioClipToPlay,

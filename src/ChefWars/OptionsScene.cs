@@ -45,11 +45,11 @@ namespace ChefWars{
 			List<LocalizableDropdownData> localizableDropdownDataList = new List<LocalizableDropdownData>();
 			languageDropdown.SetMainData(new LocalizableDropdownData(currentLanguageString, currentLanguage));
 			foreach(string languageId in localizationManager.languageIds){
-				string str = localizationManager.GetLanguageString(languageId);
-				if(str == null || str == string.Empty){
+				string languageString = localizationManager.GetLanguageString(languageId);
+				if(languageString == null || languageString == string.Empty){
 					continue;
 				}
-				localizableDropdownDataList.Add(new LocalizableDropdownData(str, languageId));
+				localizableDropdownDataList.Add(new LocalizableDropdownData(languageString, languageId));
 			}
 			languageDropdown.AddItems(localizableDropdownDataList.ToArray());
 			languageDropdown.onValueChanged = this.OnDropdownChanged;
@@ -59,7 +59,7 @@ namespace ChefWars{
 			bool isConnected = false;
 			AssetBundleManager assetManager = Game.GetComponent<AssetBundleManager>();
 			LocalizationManager localizationManager = Game.GetComponent<LocalizationManager>();
-			string str = string.Empty;
+			string notConnectedKey = string.Empty;
 			connectButton.gameObject.SetActive(true);
 			#if UNITY_IOS
 				if(!isForceLogout && CloudSaveManagerIOS.IsConnected()){
@@ -72,7 +72,7 @@ namespace ChefWars{
 					connectButton.transform.GetComponentInChildren<TMP_Text>().text = "CONNECT";
 					cloudConnectionIcon.gameObject.SetActive(false);
 					cloudConnectionLabel.gameObject.SetActive(true);
-					str = "UI_OPTIONS_SCENE_NOT_CONNECTED_IOS";
+					notConnectedKey = "UI_OPTIONS_SCENE_NOT_CONNECTED_IOS";
 				}
 			#elif UNITY_ANDROID
 				Image img = cloudConnectionIcon;
@@ -89,11 +89,11 @@ namespace ChefWars{
 					connectButton.transform.GetComponentInChildren<TMP_Text>().text = "CONNECT";
 					cloudConnectionIcon.gameObject.SetActive(false);
 					cloudConnectionLabel.gameObject.SetActive(true);
-					str = "UI_OPTIONS_SCENE_NOT_CONNECTED_ANDROID";
+					notConnectedKey = "UI_OPTIONS_SCENE_NOT_CONNECTED_ANDROID";
 				}
 			#endif
-			if(str != string.Empty){
-				localizationManager.GetLocalizedText(str, assetManager)
+			if(notConnectedKey != string.Empty){
+				localizationManager.GetLocalizedText(notConnectedKey, assetManager)
 				.Then(delegate(string tStr){
 					cloudConnectionLabel.text = tStr;
 				})
@@ -120,8 +120,8 @@ namespace ChefWars{
 
 		private void OnDropdownChanged(int dropdownIndex, LocalizableDropdownData dropdownData){
 			LocalizationManager localizationManager = Game.GetComponent<LocalizationManager>();
-			string str = languageDropdown.items[dropdownIndex].text;
-			string languageId = localizationManager.GetLanguageId(str);
+			string languageString = languageDropdown.items[dropdownIndex].text;
+			string languageId = localizationManager.GetLanguageId(languageString);
 			localizationManager.ChangeCurrentLanguage(languageId);
 			Player player = Game.GetComponent<Player>();
 			player.gameOptions.selectedLanguage = languageId;
@@ -171,8 +171,8 @@ namespace ChefWars{
 					BundleType.BASE_SCENE_BUNDLE
 				};
 				IPromise<AssetBundle>[] promises = new IPromise<AssetBundle>[bundleNames.Length];
-				for(int a = 0; a < promises.Length; a++){
-					promises[a] = assetManager.LoadAssetBundle(bundleNames[a]);
+				for(int i = 0; i < promises.Length; i++){
+					promises[i] = assetManager.LoadAssetBundle(bundleNames[i]);
 				}
 				Promise<AssetBundle>.All(promises)
 				.Then(delegate(IEnumerable<AssetBundle> assetBundles){

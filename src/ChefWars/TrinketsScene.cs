@@ -58,7 +58,7 @@ namespace ChefWars
 
       // Aliases.
       var assetManager = Game.GetComponent<AssetBundleManager>();
-      var localizeManager = Game.GetComponent<LocalizationManager>();
+      var localizationManager = Game.GetComponent<LocalizationManager>();
 
       // Get the list of trinkets the player has.
       var player = Game.GetComponent<Player>();
@@ -84,7 +84,7 @@ namespace ChefWars
       var inventoryIconDataList = new List<InventoryIconData>();
 
       // Get localized scene header.
-      localizeManager.GetLocalizedText(
+      localizationManager.GetLocalizedText(
         key: "UI_TRINKETS_SCENE_HEADER",
         assetManager: assetManager,
         formattingArgs: null

@@ -323,8 +323,8 @@ namespace Wellador
                     // to match object names in the cache, so objects whose name contains a dot are
                     // not found and stay cached.
                     foreach (string assetInBundle in assetBundle.GetAllAssetNames()) {
-                        string[] array = assetInBundle.Split(new char[]{'/'});
-                        string fileNameWithExtension = array[(int)array.Length - 1];
+                        string[] pathParts = assetInBundle.Split(new char[]{'/'});
+                        string fileNameWithExtension = pathParts[pathParts.Length - 1];
                         string fileName = fileNameWithExtension.Split(new char[]{'.'})[0];
                         CachedAsset maybeCachedAsset = GetFromCache(assetBundle.name, fileName);
                         if (maybeCachedAsset != null) {

@@ -72,12 +72,12 @@ namespace Wellador
                 return default(T);
             }
 
-            object temp1 = field.GetValue(toReplace);
-            if (temp1 == null) {
+            object fieldValue = field.GetValue(toReplace);
+            if (fieldValue == null) {
                 return default(T);
             }
 
-            string localizedKey = temp1 as string;
+            string localizedKey = fieldValue as string;
             if (localizedKey == string.Empty) {
                 Debug.LogWarning("String value for " + fieldId + " is empty");
                 return default(T);
@@ -96,9 +96,9 @@ namespace Wellador
 
             string translation = null;
             foreach (string language in languages) {
-                JSONNode temp2 = translations[language];
-                if (temp2 != null && temp2 != string.Empty) {
-                    translation = temp2;
+                JSONNode languageTranslation = translations[language];
+                if (languageTranslation != null && languageTranslation != string.Empty) {
+                    translation = languageTranslation;
                     break;
                 }
             }
