@@ -82,10 +82,7 @@ namespace ChefWars
             DebugOverlay.Log("CloudSaveManagerIOS: Loading game data " + saveId
                 + " successful.");
 
-            SaveFile<O> sf =
-                  ConvertStringToSaveFile<O>(compRes);
-
-            return sf;
+            return ConvertStringToSaveFile<O>(compRes);
         }
 
         public static void SaveGameData<O>(string saveId, SaveFile<O> saveFile)

@@ -17,8 +17,6 @@ namespace ChefWars
 
         public static bool CanShowDailyLogin()
         {
-            var player = Game.GetComponent<Player>();
-
             var dayDifference = GetDayDifference();
 
             // no login date strings added yet OR

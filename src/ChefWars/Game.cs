@@ -228,10 +228,6 @@ namespace ChefWars {
 
     public IPromise LoadAlbumRecords() {
 
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
-
       albumRecords = new JsonRecord<Album>();
       var fields = new string[] {
         nameof(Album.aspFlavorTalk1),
@@ -252,10 +248,6 @@ namespace ChefWars {
 
     public IPromise LoadTrinketRecords() {
 
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
-
       trinketRecords = new JsonRecord<Trinket>();
       var fields = new string[] {
         nameof(Trinket.description),
@@ -271,10 +263,6 @@ namespace ChefWars {
 
 
     public IPromise LoadStoreRecords() {
-
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
 
       storeRecords = new JsonRecord<StoreItem>();
       var fields = new string[] {
@@ -293,12 +281,6 @@ namespace ChefWars {
 
     public IPromise LoadIngredientRecord() {
 
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
-
-      var promise = new Promise();
-
       ingredientJsonRecords = new JsonRecord<Ingredient>();
       var fields = new string[] {
         nameof(Ingredient.name),
@@ -315,12 +297,6 @@ namespace ChefWars {
 
 
     public IPromise LoadRecipeRecord() {
-
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
-
-      var promise = new Promise();
 
       recipeJsonRecords = new JsonRecord<Recipe>();
       var fields = new string[] {
@@ -342,12 +318,6 @@ namespace ChefWars {
 
     public IPromise LoadPostcardRecord() {
 
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
-
-      var promise = new Promise();
-
       postcardJsonRecords = new JsonRecord<Postcard>();
       var fields = new string[] {
         nameof(Postcard.country),
@@ -365,12 +335,6 @@ namespace ChefWars {
 
 
     public IPromise LoadChefsRecord() {
-
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
-
-      var promise = new Promise();
 
       chefRecords = new JsonRecord<Chef>();
       var fields = new string[] {
@@ -390,12 +354,6 @@ namespace ChefWars {
 
 
     public IPromise LoadLiveOpsRecord() {
-
-      // Aliases.
-      var localizationManager = GetComponent<LocalizationManager>();
-      var assetManager = GetComponent<AssetBundleManager>();
-
-      var promise = new Promise();
 
       liveOpsRecords = new JsonRecord<LiveOps>();
       var fields = new string[] {

@@ -75,10 +75,9 @@ namespace ChefWars{
 					notConnectedKey = "UI_OPTIONS_SCENE_NOT_CONNECTED_IOS";
 				}
 			#elif UNITY_ANDROID
-				Image img = cloudConnectionIcon;
 				Sprite sprite = Resources.Load<Sprite>("Images/gpg_logo");
 				cloudConnectionIcon2.sprite = sprite;
-				img.sprite = sprite;
+				cloudConnectionIcon.sprite = sprite;
 				if(!isForceLogout && CloudSaveManagerAndroid.IsConnected()){
 					isConnected = true;
 					connectButton.transform.GetComponentInChildren<TMP_Text>().text = "LOG OUT";

@@ -357,8 +357,6 @@ namespace ChefWars
         return;
       }
 
-      var player = Game.GetComponent<Player> ();
-
       SceneSwitcher.SwitchToBaseScene ();
     }
 

@@ -7,16 +7,14 @@ namespace ChefWars {
     public class SceneSwitcher : UnityEngine.MonoBehaviour {
 
         public static void SwitchToQuestsScene(UnityAction toCallOnSceneClosed) {
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { toCallOnSceneClosed });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { toCallOnSceneClosed });
 
             Game.instance.loadingOverlay.Show();
             Wellador.SceneManager.LoadScene("QuestsScene", parameter, null, Wellador.LoadSceneType.PUSH);
         }
 
         public static void SwitchToDailyLoginScene(int currentDayNumber, UnityAction toCallOnSceneClosed) {
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { currentDayNumber, toCallOnSceneClosed });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { currentDayNumber, toCallOnSceneClosed });
 
             Game.instance.loadingOverlay.Show();
             Wellador.SceneManager.LoadScene("DailyLoginScene", parameter, null, Wellador.LoadSceneType.PUSH);
@@ -54,8 +52,7 @@ namespace ChefWars {
         /// </summary>
         public static void SwitchToConversationScene(string chefId, string talkId, UnityAction<string> toCallOnSequenceEnded) {
             var bundlesToLoad = new string[] {BundleType.CHEF_POSES_BUNDLE};
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { chefId, talkId, toCallOnSequenceEnded });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { chefId, talkId, toCallOnSequenceEnded });
 
             Game.instance.loadingOverlay.Show();
             Wellador.SceneManager.LoadScene("TutorialScene", parameter, CreateBundleLoadingParameter(bundlesToLoad),
@@ -64,8 +61,7 @@ namespace ChefWars {
 
         public static void SwitchToTutorialScene(string tutorialId, UnityAction<string> toCallOnSequenceEnded) {
             var bundlesToLoad = new string[] {BundleType.CHEF_POSES_BUNDLE};
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { tutorialId, toCallOnSequenceEnded });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { tutorialId, toCallOnSequenceEnded });
 
             Game.instance.loadingOverlay.Show();
             Wellador.SceneManager.LoadScene("TutorialScene", parameter, CreateBundleLoadingParameter(bundlesToLoad),
@@ -80,8 +76,7 @@ namespace ChefWars {
                 BundleType.BASE_SPACE_BUNDLE, BundleType.BASE_KINDERGARTEN_BUNDLE, BundleType.CHEF_POSES_BUNDLE
             };
 
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { storeCategory });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { storeCategory });
 
             Game.instance.loadingOverlay.Show(true);
             Wellador.SceneManager.LoadScene("ItemStoreScene", parameter, CreateBundleLoadingParameter(bundlesToLoad),
@@ -98,8 +93,7 @@ namespace ChefWars {
 
             Game.instance.loadingOverlay.Show(true);
 
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { chefToShow });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { chefToShow });
 
             Wellador.SceneManager.LoadScene("AlbumScene", parameter, CreateBundleLoadingParameter(bundlesToLoad),
                 Wellador.LoadSceneType.PUSH);
@@ -127,8 +121,7 @@ namespace ChefWars {
                 int gainedFame = 0, bool playConfetti = false, UnityAction toCallOnSequenceEnded = null, bool isCalledFromMailbox = false) {
             var bundlesToLoad = new string[] {BundleType.CHEF_POSES_BUNDLE, BundleType.POSTCARDS_BUNDLE, BundleType.TRINKETS_BUNDLE};
             
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { postcard, sprite, borderSprite, chefId, gainedFame, playConfetti,
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { postcard, sprite, borderSprite, chefId, gainedFame, playConfetti,
                 toCallOnSequenceEnded, isCalledFromMailbox });
 
             Game.instance.loadingOverlay.Show();
@@ -142,8 +135,7 @@ namespace ChefWars {
             Game.instance.loadingOverlay.Show(true);
 
             var bundlesToLoad = new string[] {BundleType.CHEF_ICONS_BUNDLE, BundleType.CHEF_POSES_BUNDLE};
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { tToCallOnChosenChef, tSelectedChef });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { tToCallOnChosenChef, tSelectedChef });
 
             Wellador.SceneManager.LoadScene("ChefPackingScene", parameter, CreateBundleLoadingParameter(bundlesToLoad),
                 Wellador.LoadSceneType.PUSH);
@@ -180,20 +172,16 @@ namespace ChefWars {
                 bundlesToLoad.Add(BundleType.AUDIO_BGM_BUNDLE);
             }
 
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { departingChef });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { departingChef });
 
             if (showLoadingOverlay) {
                 Game.instance.loadingOverlay.Show(true);
             }
 
-            // topmostScene is read but not used; the quiz bundles are unloaded whatever scene is
-            // being left.
-            string topmostScene = Wellador.SceneManager.GetTopmostScene();
-            string[] bundlesToUnload = null;
-            // Saved before the LOAD replaces the current scene.
+            // Saved before the LOAD replaces the current scene. The quiz bundles are unloaded
+            // whatever scene is being left.
             Player.Save(player, true);
-            bundlesToUnload = new string[] {
+            string[] bundlesToUnload = new string[] {
                 BundleType.QUIZ_SCENE_BUNDLE, BundleType.QUIZ_LIST_BUNDLE, BundleType.DISHES_BUNDLE,
                 BundleType.QUIZ_TRIVIA_BUNDLE
             };
@@ -220,8 +208,7 @@ namespace ChefWars {
 
         public static void SwitchToRecipesScene(bool tIsFromTravelModule, UnityAction<PackedItem[]> tToCallOnSceneClosed = null, PackedItem[] tSelectedRecipes = null) {
             var bundlesToLoad = new string[] {BundleType.RECIPES_BUNDLE};
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { tIsFromTravelModule, tToCallOnSceneClosed, tSelectedRecipes });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { tIsFromTravelModule, tToCallOnSceneClosed, tSelectedRecipes });
 
             Game.instance.loadingOverlay.Show(true);
 
@@ -231,8 +218,7 @@ namespace ChefWars {
         public static void SwitchToPackingScene(UnityAction toCallOnSceneClosed) {
             Game.instance.loadingOverlay.Show();
 
-            Wellador.SceneParameters parameter = null;
-            parameter = new Wellador.SceneParameters(new { toCallOnSceneClosed });
+            Wellador.SceneParameters parameter = new Wellador.SceneParameters(new { toCallOnSceneClosed });
 
             Wellador.SceneManager.LoadScene("PackingScene", parameter, null, Wellador.LoadSceneType.PUSH);
         }

@@ -96,8 +96,6 @@ namespace ChefWars {
         fieldNames: requiredFields
       );
 
-      string[] poseIds = null;
-
       // Generate dialogue info for tutorial.
       if (_tutorialId != null) {
         _tutorialPages = Game.GetComponent<TutorialManager>().GenerateTutorialPages(_tutorialId);
@@ -111,7 +109,7 @@ namespace ChefWars {
       }
 
       // Preload all chef poses needed.
-      poseIds = new string[_tutorialPages.Length];
+      string[] poseIds = new string[_tutorialPages.Length];
       var i = 0;
       foreach (var tutorialPage in _tutorialPages) {
         poseIds[i] = tutorialPage.poseId;
@@ -123,7 +121,7 @@ namespace ChefWars {
 
       // All poses are fetched up front so that page changes never wait on a load; with errorOnNotFound
       // false, missing poses just leave no dictionary entry.
-      var chefPoseSprites = assetManager.FetchAssets<Sprite>(
+      assetManager.FetchAssets<Sprite>(
         assetBundleName: BundleType.CHEF_POSES_BUNDLE,
         assetNames: poseIds,
         cacheAssets: false,

@@ -269,7 +269,6 @@ namespace Wellador
 
         private void ParseTextAsset(JSONNode parsed, string[] toLoadIds, string bundleName, string jsonFileName)
         {
-            List<T> records = new List<T>();
             foreach (string id in toLoadIds) {
                 // This check repeats the earlier filter. It also covers an id that appears twice
                 // in toLoadIds, where Dictionary.Add would otherwise throw.

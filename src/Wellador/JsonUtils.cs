@@ -21,8 +21,7 @@ namespace Wellador
                 node["id"] = id;
             }
 
-            T result = JsonUtility.FromJson<T>(node.ToString());
-            return result;
+            return JsonUtility.FromJson<T>(node.ToString());
         }
 
         //Replaces a record's field value with the localized string. Key is needed to query the localized string.
