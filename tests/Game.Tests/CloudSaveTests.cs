@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests {
 
-  // Job 9: cloud saves (CloudSaveManager, ...Android, ...IOS) and purchases (IAPManager).
+  // Cloud saves (CloudSaveManager, ...Android, ...IOS) and purchases (IAPManager).
   public class CloudSaveTests : GameTest {
 
     static SaveFile<string> ReadCloudSave() {

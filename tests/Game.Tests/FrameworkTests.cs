@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Game.Tests {
 
-  // Job 10: assets, records, sign-in, input, sound, memory, small controls, options and Game's calls.
+  // Assets, records, sign-in, input, sound, memory, small controls, options and Game's calls.
   public class FrameworkTests : GameTest {
 
     const string TRINKETS = "trinkets_bundle";

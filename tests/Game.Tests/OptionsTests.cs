@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests {
 
-  // Jobs 5 and 6: the options screen (OptionsScene) and the popups (NotificationScene).
+  // The options screen (OptionsScene) and the popups (NotificationScene).
   public class OptionsTests : GameTest {
 
     // A new player, past the cloud notice, with the options screen open.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests {
 
-  // Jobs 2 and 3: the quiz list (QuizListScene), tutorials and talks (TutorialScene).
+  // The quiz list (QuizListScene), tutorials and talks (TutorialScene).
   public class QuizListTests : GameTest {
 
     // Past the cloud notice to the base scene, then the quiz list.

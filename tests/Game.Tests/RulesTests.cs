@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests {
 
-  // Job 8: invention, quests, skins, daily login, live events and announcements.
+  // Invention, quests, skins, daily login, live events and announcements.
   public class RulesTests : GameTest {
 
     public RulesTests() {

@@ -29,7 +29,7 @@ namespace Game.Tests {
     }
   }
 
-  // Job 7: scene switches (SceneSwitcher, SceneManager).
+  // Scene switches (SceneSwitcher, SceneManager).
   public class SceneSwitchTests : GameTest {
 
     static bool Loaded(string bundle) {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests {
 
-  // Job 1: starting the game (MainScene).
+  // Starting the game (MainScene).
   public class StartTests : GameTest {
 
     [Fact]

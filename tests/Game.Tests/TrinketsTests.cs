@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests {
 
-  // Job 4: the trinkets screen (TrinketsScene, CategoryFilter, CategoryFilterButton, ClosePopUpButton).
+  // The trinkets screen (TrinketsScene, CategoryFilter, CategoryFilterButton, ClosePopUpButton).
   public class TrinketsTests : GameTest {
 
     // A started game at the base scene whose player owns these trinkets, then the screen opened.
