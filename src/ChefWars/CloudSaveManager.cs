@@ -39,10 +39,10 @@ namespace ChefWars
             DebugOverlay.Log("Input buffer contains: " + Encoding.UTF8.GetString(inputBuffer),
                 true, 3);
 
-            int compSize = CLZF2.Decompress(inputBuffer, ref decompressedArr);
+            int decompressedSize = CLZF2.Decompress(inputBuffer, ref decompressedArr);
 
-            DebugOverlay.Log("After decompression size is: " + compSize);
-            Wellador.Debug.Log("After decompression size is: " + compSize);
+            DebugOverlay.Log("After decompression size is: " + decompressedSize);
+            Wellador.Debug.Log("After decompression size is: " + decompressedSize);
 
             // parse decompressed data
             string str = Encoding.UTF8.GetString(decompressedArr);
